@@ -1,0 +1,62 @@
+using UnityEngine;
+
+namespace Consts{
+    public enum SENDTYPE {
+        UUID,
+        APPNAME,
+        APPVERSION,
+        LOGIN,
+        LOGOUT,
+        INAPP_PURCHASE,
+        REWARD,
+        LEADERBOARD_VIEW,
+        ACHIEVEMENTS_VIEW,
+        LEADERBOARD_RECODE,
+        ACHIEVEMENTS_RECODE,
+        SAVEDGAME_SAVE,
+        SHOWMIDAD,
+        HIDEMIDAD,
+        SHOWAD,
+        HIDEAD,
+        FULLAD,
+        REWARDAD,
+        FACEBOOK_LINK,
+        YOUTUBE_LINK,
+        SHARE_LINK,
+        TOAST,
+        TOAST_QUICK,
+        REVIEW,
+        MOREGAMES,
+        HELP,
+        GAME_MULTIGAME,
+        GAME_MAPINDEX,
+        GAME_CROSSDATA,
+        GAME_REMATCH,
+        GAME_EXIT,
+        GAME_START_REMATCH
+    }
+
+    public enum RECVTYPE {
+        APPNAME,
+        APPVERSION,
+        LANGUAGE,
+        NATION,
+        INAPPLIST,
+        LOGIN,
+        LOGOUT,
+        ADS_READY,
+        ADS_REWARD,
+        INAPP_PURCHASE,
+        SAVEDGAME_LOAD,
+        REWARD,
+        GAME_MATCHROOMCREATE,
+        GAME_MATCHREADY,
+        GAME_MAPINDEX,
+        GAME_MATCHSTART,
+        GAME_CROSSDATA,
+        GAME_REMATCH,
+        GAME_SELFDISCONNECT,
+        GAME_ENEMYDISCONNECT,
+        IOS_SOUND
+    }
+}
