@@ -34,10 +34,13 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 		send(type, number1, number2, 0);
     }
 	public void send(Consts.SENDTYPE type, int number1, int number2, int number3) {
+		jo.Call("send", (int)type, number1, number2, number3);
     }
     public void send(Consts.SENDTYPE type, byte[] data) {	
+		jo.Call("send", (int)type, data);
     }
 	public void send(Consts.SENDTYPE type, string data) {	
+		jo.Call("send", (int)type, data);
 	}
 
 	public void SendUUID() {

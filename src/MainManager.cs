@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Unity;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;

@@ -1,0 +1,12 @@
+/*
+ * The click event of MyButton.
+ */
+using UnityEngine.Events;
+
+namespace UI.Helpers
+{
+    [System.Serializable]
+    public class onClickEvent : UnityEvent
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: UIBehaviour, the base of the UI components (UnityEngine.EventSystems).
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void OnDisable() { }
+
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+}
