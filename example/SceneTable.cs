@@ -107,9 +107,12 @@ public static class SceneTable
 		go.transform.SetParent(parent.transform, false);
 		MoreButton more = go.AddComponent<MoreButton>();
 		Bind(more, "_type", type);
-		more._imgShadow = AddImage(go, "imgShadow", true);
 		more._imgIcon = go.AddComponent<Image>();
-		more._imgGotIt = AddImage(go, "imgGotIt", false);
+		if (type == 0)
+		{	// a game icon: its back and its got-it mark
+			more._imgShadow = AddImage(go, "imgShadow", true);
+			more._imgGotIt = AddImage(go, "imgGotIt", false);
+		}
 		go.AddComponent<Button>().onClick.AddListener(more.OnClick);
 		go.SetActive(true);
 		return more;

@@ -106,8 +106,9 @@ namespace com.unity3d.player
 					Show((Message)type + "");
 					break;
 				case Message.GAME_MULTIGAME:
-					string nation = Environment.GetEnvironmentVariable("DEVICE_NATION");
-					Answer("AdaptReceiveString", "12|" + (string.IsNullOrEmpty(nation) ? "none" : nation.ToLowerInvariant()) + "|Player");
+					// The player's own nation and name; no name is known here, so the game shows its own.
+					string nation = Environment.GetEnvironmentVariable("DEVICE_NATION") ?? string.Empty;
+					Answer("AdaptReceiveString", "12|" + nation.ToLowerInvariant() + "|");
 					break;
 			}
 		}

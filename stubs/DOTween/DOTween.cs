@@ -330,15 +330,16 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 
+        // As DOTween's safe mode, the controls ignore a tween that was never made.
         public static T Play<T>(this T t) where T : Tween
         {
-            if (t.active && t.parent == null) t.playing = true;
+            if (t != null && t.active && t.parent == null) t.playing = true;
             return t;
         }
 
-        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
-        public static void Kill(this Tween t, bool complete = false) => t.KillNow(complete);
-        public static bool IsPlaying(this Tween t) => t.active && t.playing;
+        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
+        public static void Kill(this Tween t, bool complete = false) => t?.KillNow(complete);
+        public static bool IsPlaying(this Tween t) => t != null && t.active && t.playing;
     }
 
     public static class ShortcutExtensions

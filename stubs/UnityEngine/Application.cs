@@ -5,8 +5,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { Android = 11 }
-
     public static class Application
     {
         // GAME_DATA_DIR, else ./save in the working directory; created on first use.
@@ -23,7 +21,6 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
 
         // Nothing opens here; the address is logged.
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -46,14 +43,12 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Rect safeArea => new Rect(0, 0, width, height);
         public static void SetResolution(int w, int h, bool fullscreen)
         {
             width = w;
             height = h;
-            fullScreen = fullscreen;
         }
     }
 

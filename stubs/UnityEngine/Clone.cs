@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Instantiate, the deep copy of an object, its children and the serialized
-// fields of its components, with references inside the copy pointed at the copies.
+// fields of its components, with references inside the copy pointed at the copies, and the persistent calls of
+// its events (Prefab.CopyCalls).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +19,11 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject copy = CloneTree(src, map);
             foreach (var pair in map)
-                if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, c.GetType(), map);
+                if (pair.Key is Component c && !(c is Transform))
+                {
+                    CopyFields(c, pair.Value, c.GetType(), map);
+                    Prefab.CopyCalls(c, (Component)pair.Value, map);
+                }
             copy.name = src.name + "(Clone)";
 
             Transform t = copy.transform;
@@ -47,7 +52,6 @@ namespace UnityEngine
             map[st] = dt;
             dt.lp = st.lp; dt.lr = st.lr; dt.ls = st.ls;
             dt.size = st.size; dt.pivotValue = st.pivotValue;
-            dt.anchorMin = st.anchorMin; dt.anchorMax = st.anchorMax;
 
             for (int i = 1; i < src.components.Count; i++)
             {

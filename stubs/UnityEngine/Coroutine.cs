@@ -9,12 +9,11 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int yieldFrame;
-        internal float resumeAt;
+        internal double resumeAt;
         internal bool done;
         internal Coroutine() { }
     }
@@ -38,9 +37,9 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
+        readonly double until;
+        public WaitForSecondsRealtime(float time) { until = Time.unscaledNow + time; }
+        public override bool keepWaiting => !Time.Reached(Time.unscaledNow, until);
     }
 
     public class AsyncOperation : YieldInstruction

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float at)> pendingDestroys = new List<(Object, float)>();
+        static readonly List<(Object obj, double at)> pendingDestroys = new List<(Object, double)>();
         static readonly Queue<(string obj, string method, string message)> messages = new Queue<(string, string, string)>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         static long nextId;
@@ -271,20 +271,20 @@ namespace UnityEngine
 
         // ---- destroy ----
 
-        internal static void ScheduleDestroy(Object obj, float t) => pendingDestroys.Add((obj, Time.time + t));
+        internal static void ScheduleDestroy(Object obj, float t) => pendingDestroys.Add((obj, Time.scaledNow + t));
 
         static void RunDestroys()
         {
             for (int pass = 0; pass < 100; pass++)
             {
-                var due = pendingDestroys.FindAll(p => p.at <= Time.time);
+                var due = pendingDestroys.FindAll(p => Time.Reached(Time.scaledNow, p.at));
                 if (due.Count == 0) return;
-                pendingDestroys.RemoveAll(p => p.at <= Time.time);
-                foreach (var p in due) DestroyNow(p.obj, false);
+                pendingDestroys.RemoveAll(p => Time.Reached(Time.scaledNow, p.at));
+                foreach (var p in due) DestroyNow(p.obj);
             }
         }
 
-        internal static void DestroyNow(Object obj, bool immediate)
+        internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed) return;
             if (obj is GameObject go)
@@ -334,7 +334,7 @@ namespace UnityEngine
         internal static void UnloadSceneRoots()
         {
             foreach (GameObject go in roots.ToArray())
-                if (!go.keepOnLoad) DestroyNow(go, true);
+                if (!go.keepOnLoad) DestroyNow(go);
         }
 
         // ---- coroutines ----
@@ -347,7 +347,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -383,7 +383,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.wait = y;
                 co.yieldFrame = Time.frameCount;
-                if (y is WaitForSeconds ws) co.resumeAt = Time.time + ws.seconds;
+                if (y is WaitForSeconds ws) co.resumeAt = Time.scaledNow + ws.seconds;
                 return;
             }
         }
@@ -400,7 +400,7 @@ namespace UnityEngine
                     WaitForEndOfFrame _ => true,
                     Coroutine other => other.done,
                     AsyncOperation op => op.isDone,
-                    WaitForSeconds _ => Time.frameCount > co.yieldFrame && Time.time >= co.resumeAt,
+                    WaitForSeconds _ => Time.frameCount > co.yieldFrame && Time.Reached(Time.scaledNow, co.resumeAt),
                     _ => Time.frameCount > co.yieldFrame,
                 };
                 if (ready) Step(co);

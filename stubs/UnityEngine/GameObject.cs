@@ -12,14 +12,9 @@ namespace UnityEngine
         internal bool template;     // root of a loaded prefab: outside the scene, never live
         internal bool keepOnLoad;   // DontDestroyOnLoad
         internal long id;
-        string tagValue = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool isTemplate)
         {
@@ -33,8 +28,7 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public string tag { get => tagValue; set => tagValue = value; }
-        public bool CompareTag(string t) => tagValue == t;
+        public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeValue;
         // Unity's old name: reads activeInHierarchy, sets like SetActive.
         public bool active { get => activeInHierarchy; set => SetActive(value); }
@@ -75,8 +69,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (Type need in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);

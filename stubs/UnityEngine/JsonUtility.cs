@@ -33,12 +33,6 @@ namespace UnityEngine
             return ReadObject(o, type, obj);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json)) return;
-            if (JsonNode.Parse(json) is JsonObject o) ReadObject(o, objectToOverwrite.GetType(), objectToOverwrite);
-        }
-
         // Serialized fields, base class first.
         static List<FieldInfo> Fields(Type type)
         {

@@ -51,20 +51,15 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
     }
 
     // What one side of a collision is told about the other side.
     public class Collision
     {
         internal ContactPoint[] contactList;
-        public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
+        internal Collider collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
         public ContactPoint[] contacts => contactList;
-        public int contactCount => contactList.Length;
-        public ContactPoint GetContact(int index) => contactList[index];
     }
 
     public static class Physics
@@ -144,19 +139,13 @@ namespace UnityEngine
                 return;
             }
             Vector3 point = ContactBetween(a, b);
-            SendTo(a, "OnCollision" + phase, MakeCollision(a, b, point));
-            SendTo(b, "OnCollision" + phase, MakeCollision(b, a, point));
+            SendTo(a, "OnCollision" + phase, MakeCollision(b, point));
+            SendTo(b, "OnCollision" + phase, MakeCollision(a, point));
         }
 
-        static Collision MakeCollision(Collider self, Collider other, Vector3 point)
+        static Collision MakeCollision(Collider other, Vector3 point)
         {
-            Vector3 normal = (self.transform.position - other.transform.position).normalized;
-            return new Collision
-            {
-                collider = other,
-                rigidbody = other.Body,
-                contactList = new[] { new ContactPoint { point = point, normal = normal } },
-            };
+            return new Collision { collider = other, contactList = new[] { new ContactPoint { point = point } } };
         }
 
         // To the collider's object and, when it is another one, to the object holding its rigidbody.

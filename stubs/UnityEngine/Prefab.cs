@@ -1,18 +1,23 @@
 // Stand-in for the Unity engine: the reader of the prefab text format (see DESIGN.md). One object a line,
 // two spaces of indent per level; "Name : Comp, Comp(field = value, ...)". Objects and components are made
-// first, values are set after, so &path references can point anywhere in the prefab.
+// first, values are set after, so &path references can point anywhere in the prefab. A UnityEvent member
+// given "&path#Comp.method" (or a list of them) gets persistent calls, as the editor wires them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
     internal static class Prefab
     {
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+        // The persistent calls of each event (its listeners hold them too); Instantiate copies them.
+        static readonly ConditionalWeakTable<UnityEvent, List<(Component target, MethodInfo method)>> persistentCalls = new();
 
         public static GameObject Parse(string text, string source)
         {
@@ -84,9 +89,7 @@ namespace UnityEngine
         {
             if (typeCache.TryGetValue(name, out Type hit)) return hit;
             Type found = null;
-            var assemblies = new List<Assembly> { typeof(Prefab).Assembly };
-            assemblies.AddRange(AppDomain.CurrentDomain.GetAssemblies());
-            foreach (Assembly asm in assemblies)
+            foreach (Assembly asm in Assemblies())
             {
                 Type[] types;
                 try { types = asm.GetTypes(); }
@@ -97,6 +100,29 @@ namespace UnityEngine
             }
             if (found != null) typeCache[name] = found;
             return found;
+        }
+
+        // The engine, then every loaded assembly and, through their references, those not loaded yet
+        // (the game's may not be when a prefab is read before any game code ran).
+        static IEnumerable<Assembly> Assemblies()
+        {
+            var seen = new HashSet<string>();
+            var queue = new Queue<Assembly>();
+            queue.Enqueue(typeof(Prefab).Assembly);
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) queue.Enqueue(a);
+            while (queue.Count > 0)
+            {
+                Assembly asm = queue.Dequeue();
+                if (!seen.Add(asm.GetName().Name)) continue;
+                yield return asm;
+                foreach (AssemblyName r in asm.GetReferencedAssemblies())
+                {
+                    if (seen.Contains(r.Name) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || r.Name == "mscorlib") continue;
+                    Assembly loaded = null;
+                    try { loaded = Assembly.Load(r); } catch (System.IO.IOException) { } catch (BadImageFormatException) { }
+                    if (loaded != null) queue.Enqueue(loaded);
+                }
+            }
         }
 
         static void Set(GameObject root, object target, string member, string value)
@@ -120,17 +146,63 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(member, flags);
                 if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                 {
+                    if (typeof(UnityEvent).IsAssignableFrom(f.FieldType))
+                    {
+                        if (f.GetValue(target) == null) f.SetValue(target, Activator.CreateInstance(f.FieldType, true));
+                        AddCalls(root, (UnityEvent)f.GetValue(target), value);
+                        return;
+                    }
                     f.SetValue(target, Value(root, value, f.FieldType));
                     return;
                 }
             }
             PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public);
+            if (p != null && p.CanRead && typeof(UnityEvent).IsAssignableFrom(p.PropertyType))
+            {
+                AddCalls(root, (UnityEvent)p.GetValue(target), value);
+                return;
+            }
             if (p != null && p.CanWrite && p.GetSetMethod() != null)
             {
                 p.SetValue(target, Value(root, value, p.PropertyType));
                 return;
             }
             throw new FormatException($"{target.GetType().Name} has no settable {member}");
+        }
+
+        // "&path#Comp.method" or a list of them: a no-argument call of that method on that object's component.
+        static void AddCalls(GameObject root, UnityEvent e, string value)
+        {
+            foreach (string part in SplitTop(value.Trim().TrimStart('[').TrimEnd(']'), ','))
+            {
+                string s = part.Trim();
+                int hash = s.IndexOf('#'), dot = s.LastIndexOf('.');
+                if (!s.StartsWith("&") || hash < 0 || dot < hash) throw new FormatException($"{s} is no &path#Component.method");
+                Type type = FindType(s.Substring(hash + 1, dot - hash - 1)) ?? throw new FormatException($"unknown component in {s}");
+                var target = (Component)Value(root, s.Substring(0, hash), type);
+                MethodInfo m = type.GetMethod(s.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public, Type.EmptyTypes)
+                    ?? throw new FormatException($"{type.Name} has no public method {s.Substring(dot + 1)}()");
+                AddCall(e, target ?? throw new FormatException($"no {type.Name} at {s}"), m);
+            }
+        }
+
+        static void AddCall(UnityEvent e, Component target, MethodInfo method)
+        {
+            persistentCalls.GetOrCreateValue(e).Add((target, method));
+            e.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method));
+        }
+
+        // Instantiate: the copy's events get the original's persistent calls, pointed at the copies.
+        internal static void CopyCalls(Component src, Component dst, Dictionary<Object, Object> map)
+        {
+            for (Type t = src.GetType(); t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.GetValue(src) is UnityEvent e && persistentCalls.TryGetValue(e, out var calls))
+                    {
+                        if (f.GetValue(dst) == null) f.SetValue(dst, Activator.CreateInstance(f.FieldType, true));
+                        foreach (var (target, method) in calls)
+                            AddCall((UnityEvent)f.GetValue(dst), map.TryGetValue(target, out Object m) ? (Component)m : target, method);
+                    }
         }
 
         static object Value(GameObject root, string s, Type type)
@@ -179,10 +251,6 @@ namespace UnityEngine
                 if (type == typeof(Vector3)) return new Vector3(At(0), At(1), At(2));
                 if (type == typeof(Vector4)) return new Vector4(At(0), At(1), At(2), At(3));
                 if (type == typeof(Color)) return new Color(At(0), At(1), At(2), v.Count > 3 ? v[3] : 1f);
-                if (type == typeof(Quaternion)) return new Quaternion(At(0), At(1), At(2), At(3));
-                if (type == typeof(Rect)) return new Rect(At(0), At(1), At(2), At(3));
-                if (type == typeof(Vector2Int)) return new Vector2Int((int)At(0), (int)At(1));
-                if (type == typeof(Vector3Int)) return new Vector3Int((int)At(0), (int)At(1), (int)At(2));
                 throw new FormatException($"tuple given to a {type.Name}");
             }
             if (s == "true" || s == "false")

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text => Encoding.UTF8.GetString(data);
         public byte[] bytes => data;
@@ -31,7 +30,7 @@ namespace UnityEngine
             string[] exts;
             if (type == typeof(TextAsset)) exts = new[] { ".json", ".txt" };
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) exts = new[] { ".prefab" };
-            else if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Texture)) exts = new[] { ".png" };
+            else if (type == typeof(Sprite) || type == typeof(Texture2D)) exts = new[] { ".png" };
             else if (type == typeof(AudioClip)) exts = new[] { ".wav" };
             else return null;
 
@@ -45,7 +44,7 @@ namespace UnityEngine
             if (type == typeof(TextAsset)) result = new TextAsset(File.ReadAllBytes(file));
             else if (type == typeof(Sprite)) result = Sprite.FromFile(file);
             else if (type == typeof(AudioClip)) result = AudioClip.FromFile(file);
-            else if (exts[0] == ".png") result = Texture2D.FromFile(file);
+            else if (type == typeof(Texture2D)) result = Texture2D.FromFile(file);
             else
             {
                 GameObject prefab = LoadPrefab(file);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: SceneManager. Scene files do not exist; a load destroys the roots not kept
 // by DontDestroyOnLoad and raises sceneLoaded, whose handler (the start's scene table) builds the new roots.
-using UnityEngine;
+using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
@@ -20,55 +21,42 @@ namespace UnityEngine.SceneManagement
                 return i < 0 ? scenePath : scenePath.Substring(i + 1);
             }
         }
-        public bool isLoaded => scenePath != null;
     }
 
     public static class SceneManager
     {
-        static Scene active;
-        static AsyncOperation pending;
-        static string pendingPath;
+        // Loads run one after the other, as in Unity: only the first in line makes progress.
+        static readonly List<(AsyncOperation op, string path)> queue = new List<(AsyncOperation, string)>();
 
-        public static event System.Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene() => active;
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         // Completes at the start of the next frame, as in Unity.
-        public static void LoadScene(string sceneName)
-        {
-            pending = new AsyncOperation { progress = 0.9f };
-            pendingPath = sceneName;
-        }
+        public static void LoadScene(string sceneName) => queue.Add((new AsyncOperation { progress = 0.9f }, sceneName));
 
         // Progress rises by 0.3 a frame to 0.9, then the switch waits for allowSceneActivation.
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            pending = new AsyncOperation();
-            pendingPath = sceneName;
-            return pending;
+            var op = new AsyncOperation();
+            queue.Add((op, sceneName));
+            return op;
         }
 
         internal static void FrameStart()
         {
-            if (pending == null) return;
-            if (pending.progress < 0.9f) pending.progress = Mathf.Min(0.9f, pending.progress + 0.3f);
-            if (pending.progress < 0.9f || !pending.allowSceneActivation) return;
-            AsyncOperation op = pending;
-            string path = pendingPath;
-            pending = null;
-            pendingPath = null;
+            if (queue.Count == 0) return;
+            var (op, path) = queue[0];
+            if (op.progress < 0.9f) op.progress = Math.Min(0.9f, op.progress + 0.3f);
+            if (op.progress < 0.9f || !op.allowSceneActivation) return;
+            queue.RemoveAt(0);
             Engine.UnloadSceneRoots();
-            active = new Scene { scenePath = path };
             op.progress = 1f;
             op.isDone = true;
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+            sceneLoaded?.Invoke(new Scene { scenePath = path }, LoadSceneMode.Single);
         }
 
         internal static void ResetState()
         {
-            pending = null;
-            pendingPath = null;
-            active = default;
+            queue.Clear();
             sceneLoaded = null;
         }
     }
