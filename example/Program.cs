@@ -25,6 +25,7 @@ using UnityEngine.UI;
 public static class Program
 {
 	const int DragSteps = 10;
+	static readonly string DefaultIpCheckUrl = Consts.MetaInfo.gdprIpCheckUrl;
 
 	public static int Main()
 	{
@@ -52,8 +53,7 @@ public static class Program
 	{
 		Engine.Reset();
 		string ipCheckUrl = Environment.GetEnvironmentVariable("GDPR_IP_CHECK_URL");
-		if (!string.IsNullOrEmpty(ipCheckUrl))
-			Consts.MetaInfo.gdprIpCheckUrl = ipCheckUrl;
+		Consts.MetaInfo.gdprIpCheckUrl = string.IsNullOrEmpty(ipCheckUrl) ? DefaultIpCheckUrl : ipCheckUrl;
 		SceneTable.Install();
 		SceneManager.LoadScene(IntroScene.GetScenePath());
 	}

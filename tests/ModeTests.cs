@@ -62,10 +62,13 @@ public class ModeTests
 	[Fact]
 	public void MultiNoticeFindsMadeUpOpponentCountsDownAndRacesRecordedGhost()
 	{
-		using GameRun run = new GameRun();
-		string screen = run.Do("wait 5", "send AdaptManager AdaptReceiveString 12|kr|Me", "wait 1", "screen");
+		// The multi button's request: the device answers with its searching notice only.
+		using GameRun run = new GameRun(null, "DEVICE_NATION=KR");
+		run.Do("wait 5");
+		AdaptManager.Instance.SendMultiplay();
+		string screen = run.Do("wait 1", "screen");
 		Assert.Contains("imgFlag1 [kr]", screen);
-		Assert.Contains("lblName1 \"Me\"", screen);
+		Assert.Contains("lblName1 \"ME\"", screen);
 		Assert.Contains("lblName2 \"Searching...\"", screen);
 
 		screen = run.Do("wait 10", "screen");
@@ -82,7 +85,7 @@ public class ModeTests
 		screen = run.Do("wait 40", "screen");
 		Assert.Contains("imgResult1 [result_text_multi_" + (win ? "win" : "lose") + "]", screen);
 		Assert.Contains("imgResult2 [result_text_multi_" + (win ? "lose" : "win") + "]", screen);
-		Assert.Contains("lblName1 \"Me\"", screen);
+		Assert.Contains("lblName1 \"ME\"", screen);
 		Assert.Contains(opponent, screen);
 		Assert.Equal(win, screen.Contains("lblReward1 \"100\""));
 		Assert.Equal(gold + (win ? 100 : 0), MainManager.Instance.GetUserGold());

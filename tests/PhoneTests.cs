@@ -163,27 +163,6 @@ public class PhoneTests
 	}
 
 	[Fact]
-	public void MultiButtonSearchesThenGhostRaceWhenNoOpponentJoins()
-	{
-		using GameRun run = new GameRun(null, "DEVICE_NATION=DE");
-		run.Do("wait 5");
-		AdaptManager.Instance.SendMultiplay();
-		string screen = run.Do("wait 0.1", "screen");
-		Assert.Contains("imgFlag1 [de]", screen);
-		Assert.Contains("lblName1 \"ME\"", screen);
-		Assert.Contains("lblName2 \"Searching...\"", screen);
-
-		screen = run.Do("wait 10", "screen");
-		Assert.DoesNotContain("Searching...", screen);
-		Assert.DoesNotContain("imgFlag2 [none]", screen);
-
-		screen = run.Do("wait 4", "screen");
-		Assert.Contains("GameView", screen);
-		Assert.Contains("MultiStartPopup", screen);
-		Assert.Contains("Ghost(Clone)", run.Do("screen GameRoot"));
-	}
-
-	[Fact]
 	public void DeviceMatchEventsLeadToRealRaceThenRematchAndOpponentLeaving()
 	{
 		using GameRun run = new GameRun();

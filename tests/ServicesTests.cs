@@ -42,15 +42,11 @@ public sealed class CdnServer : IDisposable
 	public void Dispose() => _listener.Close();
 }
 
-public class ServicesTests : IClassFixture<CdnServer>, IDisposable
+public class ServicesTests : IClassFixture<CdnServer>
 {
 	const string De = "GDPR_IP_CHECK_URL=" + CdnServer.Url + "country-de.json";
 	const string Us = "GDPR_IP_CHECK_URL=" + CdnServer.Url + "country-us.json";
 	const string More = "MORE_CDN_URL=" + CdnServer.Url + "more.json";
-	static readonly string DefaultIpCheckUrl = Consts.MetaInfo.gdprIpCheckUrl;
-
-	// The start keeps the address of an earlier run when the setting is not given.
-	public void Dispose() => Consts.MetaInfo.gdprIpCheckUrl = DefaultIpCheckUrl;
 
 	// What the phone (standard output) and the log (standard error) printed meanwhile.
 	static string Printed(Action action)

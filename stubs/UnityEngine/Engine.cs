@@ -171,8 +171,7 @@ namespace UnityEngine
         internal static void RefreshTree(GameObject go)
         {
             if (go.destroyed) return;
-            bool live = go.IsLive;
-            foreach (Component c in go.components.ToArray()) RefreshComponent(c, live);
+            foreach (Component c in go.components.ToArray()) RefreshComponent(c, go.IsLive);
             foreach (Transform child in go.transform.children.ToArray()) RefreshTree(child.go);
         }
 

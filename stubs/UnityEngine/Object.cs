@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Object (fake null, Destroy, Instantiate, Find), Component, Behaviour and MonoBehaviour.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

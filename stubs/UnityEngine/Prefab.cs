@@ -102,26 +102,21 @@ namespace UnityEngine
             return found;
         }
 
-        // The engine, then every loaded assembly and, through their references, those not loaded yet
-        // (the game's may not be when a prefab is read before any game code ran).
+        // The engine, then every loaded assembly, then the other *.dll files beside the program (the game's
+        // assembly may not be loaded yet when a prefab is read before any game code ran).
         static IEnumerable<Assembly> Assemblies()
         {
+            yield return typeof(Prefab).Assembly;
             var seen = new HashSet<string>();
-            var queue = new Queue<Assembly>();
-            queue.Enqueue(typeof(Prefab).Assembly);
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) queue.Enqueue(a);
-            while (queue.Count > 0)
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                if (seen.Add(a.GetName().Name)) yield return a;
+            foreach (string dll in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
             {
-                Assembly asm = queue.Dequeue();
-                if (!seen.Add(asm.GetName().Name)) continue;
-                yield return asm;
-                foreach (AssemblyName r in asm.GetReferencedAssemblies())
-                {
-                    if (seen.Contains(r.Name) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || r.Name == "mscorlib") continue;
-                    Assembly loaded = null;
-                    try { loaded = Assembly.Load(r); } catch (System.IO.IOException) { } catch (BadImageFormatException) { }
-                    if (loaded != null) queue.Enqueue(loaded);
-                }
+                if (seen.Contains(System.IO.Path.GetFileNameWithoutExtension(dll))) continue;
+                Assembly loaded = null;
+                try { loaded = Assembly.Load(AssemblyName.GetAssemblyName(dll)); }
+                catch (Exception ex) when (ex is System.IO.IOException || ex is BadImageFormatException) { }
+                if (loaded != null && seen.Add(loaded.GetName().Name)) yield return loaded;
             }
         }
 
