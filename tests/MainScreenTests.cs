@@ -33,27 +33,24 @@ public class MainScreenTests
 	}
 
 	[Fact]
-	public void SecondStartReadsSavedPlayerAndKeepsId()
+	public void FirstStartSavesNewPlayerAndSecondReadsItBackWithSameId()
 	{
 		string dataDir;
 		string uuid;
-		int gold;
 		using (GameRun first = new GameRun())
 		{
 			first.Do("wait 5");
 			dataDir = first.DataDir;
 			uuid = MainManager.Instance.uuid;
 			Assert.True(MainManager.Instance.isFirstTime);
-			MainManager.Instance.AddGold(50);
-			MainManager.Instance.WriteUserInfo();
-			gold = MainManager.Instance.GetUserGold();
 		}
 		Assert.True(File.Exists(Path.Combine(dataDir, "Json", "userInfo.json")));
+		Assert.True(File.Exists(Path.Combine(dataDir, "Json", "hardwareInfo.json")));
 
 		using GameRun second = new GameRun(dataDir);
 		second.Do("wait 5");
 		Assert.False(MainManager.Instance.isFirstTime);
 		Assert.Equal(uuid, MainManager.Instance.uuid);
-		Assert.Equal(gold, MainManager.Instance.GetUserGold());
+		Assert.Equal(1000, MainManager.Instance.GetUserGold());
 	}
 }

@@ -165,7 +165,7 @@ public class ServicesTests : IClassFixture<CdnServer>
 		using (GameRun first = new GameRun(null, More))
 		{
 			dataDir = first.DataDir;
-			Assert.Contains("MainView", first.Do("wait 5", "send AdaptManager AdaptReceive 8", "screen"));
+			Assert.Contains("MainView", first.Do("wait 5", "screen"));
 		}
 		string broken = Path.Combine(dataDir, "game05.png");
 		File.WriteAllText(broken, "no image");
@@ -196,7 +196,7 @@ public class ServicesTests : IClassFixture<CdnServer>
 	public void EscapeLeavesMoreGamesForMainScreen()
 	{
 		using GameRun first = new GameRun(null, More);
-		first.Do("wait 5", "send AdaptManager AdaptReceive 8");
+		first.Do("wait 5");
 		using GameRun second = new GameRun(first.DataDir, More);
 		Assert.Contains("btnGame12", second.Do("wait 5", "screen"));
 		Assert.Contains("MainView", second.Do("key Escape", "wait 2", "screen"));
