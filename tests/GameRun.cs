@@ -45,6 +45,20 @@ public sealed class GameRun : IDisposable
 		return output.ToString();
 	}
 
+	/// <summary>
+	/// What the phone (standard output) and the log (standard error) printed while act ran.
+	/// </summary>
+	public static string Printed(Action act)
+	{
+		TextWriter output = Console.Out, error = Console.Error;
+		StringWriter text = new StringWriter();
+		Console.SetOut(text);
+		Console.SetError(text);
+		try { act(); }
+		finally { Console.SetOut(output); Console.SetError(error); }
+		return text.ToString();
+	}
+
 	public static GameObject Find(string nameOrPath)
 	{
 		return Engine.Find(nameOrPath);

@@ -1,5 +1,5 @@
 /*
- * Jobs 10, 12, 14 and 15 through the phone's Java side: the device's messages to AdaptManager
+ * Jobs 12, 14 and 15 through the phone's Java side: the device's messages to AdaptManager
  * (sent as the phone sends them) and what the game asks of the phone (the [phone] lines it prints).
  */
 using System;
@@ -11,17 +11,6 @@ using Xunit;
 public class PhoneTests
 {
 	const string Recv = "send AdaptManager AdaptReceive";
-
-	// What the phone prints while act runs.
-	static string Phone(Action act)
-	{
-		TextWriter console = Console.Out;
-		StringWriter phone = new StringWriter();
-		Console.SetOut(phone);
-		try { act(); }
-		finally { Console.SetOut(console); }
-		return phone.ToString();
-	}
 
 	static MainManager Main => MainManager.Instance;
 
@@ -53,7 +42,7 @@ public class PhoneTests
 		run.Do("wait 5");
 		int gold = Main.GetUserGold();
 		UIManager.Instance.Show<ShopPopup>(new Dictionary<string, object> { { "isGold", true } });
-		string phone = Phone(() => run.Do("wait 0.1", "click btnGold2", "wait 2"));
+		string phone = GameRun.Printed(() => run.Do("wait 0.1", "click btnGold2", "wait 2"));
 		Assert.Contains("[phone] store: purchase of product 1 not completed", phone);
 		Assert.Equal(gold, Main.GetUserGold());
 
@@ -70,7 +59,7 @@ public class PhoneTests
 		UIManager.Instance.Show<GameCenterPopup>();
 		Assert.Contains("btnSignIn", run.Do("wait 1", "screen"));
 
-		string phone = Phone(() => run.Do("click btnSignIn", "wait 0.1"));
+		string phone = GameRun.Printed(() => run.Do("click btnSignIn", "wait 0.1"));
 		Assert.True(Main.signIn);
 		Assert.Contains("[phone] ACHIEVEMENTS_RECODE", phone);
 		Assert.Contains("[phone] LEADERBOARD_RECODE 0: 0", phone);
@@ -78,22 +67,11 @@ public class PhoneTests
 		Assert.Contains("btnSignOut", screen);
 		Assert.DoesNotContain("btnSignIn", screen);
 
-		phone = Phone(() => run.Do("click btnAchieve", "click btnLeader", "click btnSignOut", "wait 0.1"));
+		phone = GameRun.Printed(() => run.Do("click btnAchieve", "click btnLeader", "click btnSignOut", "wait 0.1"));
 		Assert.Contains("[phone] ACHIEVEMENTS_VIEW", phone);
 		Assert.Contains("[phone] LEADERBOARD_VIEW", phone);
 		Assert.False(Main.signIn);
 		Assert.Contains("btnSignIn", run.Do("screen"));
-	}
-
-	[Fact]
-	public void StageClearSendsAchievementsAndLeaderboardToPhone()
-	{
-		using GameRun run = new GameRun();
-		run.Do("wait 5", "click btnStage1", "wait 3", "click btnClose", "wait 6");
-		string phone = Phone(() => run.Do("hold X", "wait 8", "release X"));
-		Assert.Contains("GameResultPopup", run.Do("screen"));
-		Assert.Contains("[phone] ACHIEVEMENTS_RECODE 0: 100", phone);
-		Assert.Contains("[phone] LEADERBOARD_RECODE 0: " + Main.GetTotalStar(), phone);
 	}
 
 	[Fact]
@@ -185,7 +163,7 @@ public class PhoneTests
 		Assert.Equal(new Vector3(1, 0, 2), ghost.listPosition[0]);
 
 		int gold = Main.GetUserGold();
-		string phone = Phone(() => screen = run.Do(Recv + " 17", Recv + " 19", "wait 0.1", "screen"));
+		string phone = GameRun.Printed(() => screen = run.Do(Recv + " 17", Recv + " 19", "wait 0.1", "screen"));
 		Assert.True(Main.multiEnemyDisconnect);
 		Assert.Contains("[phone] toast: " + TextManager.Instance.GetText(TextList.MULTI_REMATCH), phone);
 		Assert.Contains("[phone] toast: " + TextManager.Instance.GetText(TextList.MULTI_LEFTROOM), phone);
@@ -207,7 +185,7 @@ public class PhoneTests
 		Assert.True(Main.multiPlaying);
 
 		int gold = Main.GetUserGold();
-		string phone = Phone(() => screen = run.Do(Recv + " 18", "wait 0.1", "screen"));
+		string phone = GameRun.Printed(() => screen = run.Do(Recv + " 18", "wait 0.1", "screen"));
 		Assert.Contains("[phone] toast: " + TextManager.Instance.GetText(TextList.MULTI_CONNECTLOST), phone);
 		Assert.Contains("imgResult1 [result_text_multi_lose]", screen);
 		Assert.Equal(gold, Main.GetUserGold());

@@ -12,18 +12,6 @@ public class PopupTests
 {
 	static string UserFile(GameRun run) => File.ReadAllText(Path.Combine(run.DataDir, "Json", "userInfo.json"));
 
-	// What the phone shows ([phone] lines) and the log say while the action runs.
-	static string Output(Action action)
-	{
-		TextWriter output = Console.Out, error = Console.Error;
-		StringWriter text = new StringWriter();
-		Console.SetOut(text);
-		Console.SetError(text);
-		try { action(); }
-		finally { Console.SetOut(output); Console.SetError(error); }
-		return text.ToString();
-	}
-
 	[Fact]
 	public void GarageBuysCarWithGoldAndUsesIt()
 	{
@@ -89,7 +77,7 @@ public class PopupTests
 		Assert.Contains("lblSoundLic \"The sound effects and music", screen);
 		Assert.Contains("\"sound_bgm\":false,\"sound_eff\":false", File.ReadAllText(Path.Combine(run.DataDir, "Json", "hardwareInfo.json")));
 
-		string phone = Output(() => run.Do("click btnFacebook", "click btnShare", "click btnHelp", "click btnReview", "click btnReward"));
+		string phone = GameRun.Printed(() => run.Do("click btnFacebook", "click btnShare", "click btnHelp", "click btnReview", "click btnReward"));
 		Assert.Contains("[phone] FACEBOOK_LINK", phone);
 		Assert.Contains("[phone] SHARE_LINK", phone);
 		Assert.Contains("[phone] HELP", phone);
@@ -135,7 +123,7 @@ public class PopupTests
 		run.Do("wait 4");
 		Assert.Same(main, MainManager.Instance);
 		Assert.Same(main, GameRun.Find("_Managers/MainManager").GetComponent<MainManager>());
-		string log = Output(() =>
+		string log = GameRun.Printed(() =>
 		{
 			UIManager.Instance.Show<GdprPopup>();
 			UIManager.Instance.Hide("GdprPopup");

@@ -48,18 +48,6 @@ public class ServicesTests : IClassFixture<CdnServer>
 	const string Us = "GDPR_IP_CHECK_URL=" + CdnServer.Url + "country-us.json";
 	const string More = "MORE_CDN_URL=" + CdnServer.Url + "more.json";
 
-	// What the phone (standard output) and the log (standard error) printed meanwhile.
-	static string Printed(Action action)
-	{
-		TextWriter output = Console.Out, error = Console.Error;
-		StringWriter text = new StringWriter();
-		Console.SetOut(text);
-		Console.SetError(text);
-		try { action(); }
-		finally { Console.SetOut(output); Console.SetError(error); }
-		return text.ToString();
-	}
-
 	[Fact]
 	public void GdprCountryWithoutConsentAsksThenAgreeSavesAndGoesOn()
 	{
@@ -70,7 +58,7 @@ public class ServicesTests : IClassFixture<CdnServer>
 			string screen = run.Do("wait 5", "screen");
 			Assert.Contains("btnAgree", screen);
 			Assert.DoesNotContain("MainView", screen);
-			Assert.Contains("OpenURL: https://", Printed(() => run.Do("click btnDetail")));
+			Assert.Contains("OpenURL: https://", GameRun.Printed(() => run.Do("click btnDetail")));
 			Assert.Contains("MainView", run.Do("click btnAgree", "wait 2", "screen"));
 		}
 		using GameRun second = new GameRun(dataDir, De);
@@ -187,8 +175,8 @@ public class ServicesTests : IClassFixture<CdnServer>
 		Assert.Single(screen.Split("imgGotIt [")[1..]);
 
 		string package = GameRun.Find("btnGame1").GetComponent<MoreButton>().packageInfo;
-		Assert.Contains("[phone] store page: " + package, Printed(() => third.Do("click btnGame1")));
-		Assert.Contains("[phone] MOREGAMES", Printed(() => third.Do("click btnMore")));
+		Assert.Contains("[phone] store page: " + package, GameRun.Printed(() => third.Do("click btnGame1")));
+		Assert.Contains("[phone] MOREGAMES", GameRun.Printed(() => third.Do("click btnMore")));
 		Assert.Contains("MainView", third.Do("click btnStart", "wait 2", "screen"));
 	}
 

@@ -42,7 +42,8 @@ public class StageTests
 
 		// Forward over the coin onto the mark: two stars (two lives kept, no star item), the reward road
 		// carries 50 gold under the car: 1000 + 10 (coin) + 50.
-		string won = run.Do("hold X", "wait 5", "release X", "wait 3", "screen");
+		string won = null;
+		string phone = GameRun.Printed(() => won = run.Do("hold X", "wait 5", "release X", "wait 3", "screen"));
 		Assert.Contains("imgTitle [result_text_clear]", won);
 		Assert.Contains("imgStar2", won);
 		Assert.DoesNotContain("imgStar3", won);
@@ -52,6 +53,8 @@ public class StageTests
 		Assert.Contains("\"gold\":1060", save);
 		Assert.Contains("\"stageGoldList\":[1]", save);
 		Assert.Contains("\"starList\":[2]", save);
+		Assert.Contains("[phone] ACHIEVEMENTS_RECODE 0: 100", phone);
+		Assert.Contains("[phone] LEADERBOARD_RECODE 0: 2", phone);
 
 		// Stage 2 has no tutorial; driving forward hits the barrier, then the wall: both lives gone.
 		run.Do("click btnNext", "wait 6", "click btnClose", "wait 1");
