@@ -138,7 +138,7 @@ public static class Program
 
 	/// <summary>
 	/// The active objects under the named root, one a line, indented by depth, with their texts,
-	/// sprites, toggles and disabled buttons.
+	/// sprites, hidden images, toggles and disabled buttons.
 	/// </summary>
 	public static string ShowScreen(string rootName)
 	{
@@ -158,7 +158,9 @@ public static class Program
 		if (label != null && label.enabled)
 			text.Append(" \"").Append(label.text).Append('"');
 		Image image = node.GetComponent<Image>();
-		if (image != null && image.enabled && image.sprite != null)
+		if (image != null && !image.enabled)
+			text.Append(" (hidden)");
+		else if (image != null && image.sprite != null)
 			text.Append(" [").Append(image.sprite.name).Append(']');
 		Toggle toggle = node.GetComponent<Toggle>();
 		if (toggle != null)
