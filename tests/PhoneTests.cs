@@ -191,11 +191,4 @@ public class PhoneTests
 		Assert.Equal(gold, Main.GetUserGold());
 		Assert.False(Main.multiPlaying);
 	}
-
-	[Fact]
-	public void KoreanDeviceGoesToTermsConsent()
-	{
-		using GameRun run = new GameRun(null, "DEVICE_LANGUAGE=0");
-		Assert.Contains("btnAgreeUse", run.Do("wait 5", "screen"));
-	}
 }

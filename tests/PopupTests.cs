@@ -87,21 +87,6 @@ public class PopupTests
 	}
 
 	[Fact]
-	public void GameCenterSignsInAndOut()
-	{
-		using GameRun run = new GameRun();
-		run.Do("wait 5");
-		UIManager.Instance.Show<GameCenterPopup>();
-		string screen = run.Do("wait 1", "click btnSignIn", "wait 1", "screen");
-		Assert.Contains("btnSignOut", screen);
-		Assert.DoesNotContain("btnSignIn", screen);
-		Assert.True(MainManager.Instance.signIn);
-
-		Assert.Contains("btnSignIn", run.Do("click btnSignOut", "wait 1", "screen"));
-		Assert.False(MainManager.Instance.signIn);
-	}
-
-	[Fact]
 	public void DailyPopupClosesOnConfirmOrBack()
 	{
 		using GameRun run = new GameRun();

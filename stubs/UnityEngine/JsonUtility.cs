@@ -102,6 +102,20 @@ namespace UnityEngine
             return obj;
         }
 
+        // An array or List<> of type t holding items; the prefab reader builds its lists so too.
+        internal static object ToCollection(Type t, Type et, List<object> items)
+        {
+            if (t.IsArray)
+            {
+                Array a = Array.CreateInstance(et, items.Count);
+                for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+                return a;
+            }
+            var list = (IList)Activator.CreateInstance(t);
+            foreach (object e in items) list.Add(e);
+            return list;
+        }
+
         static object ReadValue(JsonNode n, Type t, object existing)
         {
             if (t.IsArray || IsList(t))
@@ -110,15 +124,7 @@ namespace UnityEngine
                 var items = new List<object>();
                 if (n is JsonArray arr)
                     foreach (JsonNode e in arr) items.Add(e == null ? Default(et) : ReadValue(e, et, null));
-                if (t.IsArray)
-                {
-                    Array a = Array.CreateInstance(et, items.Count);
-                    for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
-                    return a;
-                }
-                var list = (IList)Activator.CreateInstance(t);
-                foreach (object e in items) list.Add(e);
-                return list;
+                return ToCollection(t, et, items);
             }
             if (n is JsonObject o)
                 return ReadObject(o, t, existing ?? Activator.CreateInstance(t, true));

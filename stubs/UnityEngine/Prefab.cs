@@ -226,15 +226,7 @@ namespace UnityEngine
                 var items = new List<object>();
                 foreach (string part in SplitTop(s.Substring(1, s.Length - 2), ','))
                     if (part.Trim().Length > 0) items.Add(Value(root, part, et));
-                if (type.IsArray)
-                {
-                    Array arr = Array.CreateInstance(et, items.Count);
-                    for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                    return arr;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (object o in items) list.Add(o);
-                return list;
+                return JsonUtility.ToCollection(type, et, items);
             }
             if (s.StartsWith("("))
             {
