@@ -35,12 +35,6 @@ public class MainManager : MonoSingleton<MainManager>
     }
     public void Init()
     {
-        // A new player's info is saved at the first start, so that the next start reads it back.
-        if (isFirstTime)
-        {
-            WriteUserInfo();
-            WriteHardInfo();
-        }
     }
 
     protected override void Initialize()

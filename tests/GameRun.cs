@@ -46,6 +46,15 @@ public sealed class GameRun : IDisposable
 	}
 
 	/// <summary>
+	/// Buys an item in the shop: the player's info is saved, so the next start is a later one.
+	/// </summary>
+	public void BuyItem()
+	{
+		UIManager.Instance.Show<ShopPopup>(new Dictionary<string, object> { { "isGold", true } });
+		Do("click Toggle2", "click btnItem1", "wait 1");
+	}
+
+	/// <summary>
 	/// What the phone (standard output) and the log (standard error) printed while act ran.
 	/// </summary>
 	public static string Printed(Action act)

@@ -1,9 +1,10 @@
 /*
  * Jobs 1, 5 and 16 through the start: the intro leads to the main screen with its stage list, the
- * exit popup opens and closes, "yes" quits through the ads SDK, and a second start reads the saved
- * player back.
+ * exit popup opens and closes, "yes" quits through the ads SDK; a start where the player did nothing
+ * keeps only the id, and the start after a purchase reads the saved player back.
  */
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,7 +34,7 @@ public class MainScreenTests
 	}
 
 	[Fact]
-	public void FirstStartSavesNewPlayerAndSecondReadsItBackWithSameId()
+	public void FirstStartKeepsOnlyIdUntilPlayerSavesThenNextStartReadsItBack()
 	{
 		string dataDir;
 		string uuid;
@@ -44,13 +45,20 @@ public class MainScreenTests
 			uuid = MainManager.Instance.uuid;
 			Assert.True(MainManager.Instance.isFirstTime);
 		}
-		Assert.True(File.Exists(Path.Combine(dataDir, "Json", "userInfo.json")));
-		Assert.True(File.Exists(Path.Combine(dataDir, "Json", "hardwareInfo.json")));
+		Assert.Equal(new[] { "uuid" }, Directory.GetFiles(Path.Combine(dataDir, "Json")).Select(Path.GetFileName));
 
-		using GameRun second = new GameRun(dataDir);
-		second.Do("wait 5");
+		using (GameRun second = new GameRun(dataDir))
+		{
+			second.Do("wait 5");
+			Assert.True(MainManager.Instance.isFirstTime);
+			Assert.Equal(uuid, MainManager.Instance.uuid);
+			second.BuyItem();
+		}
+
+		using GameRun third = new GameRun(dataDir);
+		third.Do("wait 5");
 		Assert.False(MainManager.Instance.isFirstTime);
 		Assert.Equal(uuid, MainManager.Instance.uuid);
-		Assert.Equal(1000, MainManager.Instance.GetUserGold());
+		Assert.Equal(800, MainManager.Instance.GetUserGold());
 	}
 }

@@ -6,11 +6,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PopupTests
 {
 	static string UserFile(GameRun run) => File.ReadAllText(Path.Combine(run.DataDir, "Json", "userInfo.json"));
+
+	static Image CarImage(string toggle) => GameRun.Find(toggle).transform.GetChild(2).GetComponent<Image>();
 
 	[Fact]
 	public void GarageBuysCarWithGoldAndUsesIt()
@@ -19,12 +22,14 @@ public class PopupTests
 		run.Do("wait 5");
 		UIManager.Instance.Show<GaragePopup>();
 		Assert.Contains("lblBuy \"500\"", run.Do("click Toggle02", "wait 1", "screen"));
+		Assert.Equal("GrayScale", CarImage("Toggle02").material.name);
 
 		string screen = run.Do("click btnBuy", "click btnUse", "wait 1", "screen");
 		Assert.Contains("lblGold \"500\"", screen);
 		Assert.Contains("imgInUse", screen);
 		Assert.Contains("Car02(Clone)", screen);
 		Assert.Contains("\"carIndex\":1", UserFile(run));
+		Assert.Null(CarImage("Toggle02").material);
 
 		screen = run.Do("click Toggle01", "wait 1", "screen");
 		Assert.Contains("btnUse", screen);

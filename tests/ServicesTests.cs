@@ -154,6 +154,7 @@ public class ServicesTests : IClassFixture<CdnServer>
 		{
 			dataDir = first.DataDir;
 			Assert.Contains("MainView", first.Do("wait 5", "screen"));
+			first.BuyItem();
 		}
 		string broken = Path.Combine(dataDir, "game05.png");
 		File.WriteAllText(broken, "no image");
@@ -185,6 +186,7 @@ public class ServicesTests : IClassFixture<CdnServer>
 	{
 		using GameRun first = new GameRun(null, More);
 		first.Do("wait 5");
+		first.BuyItem();
 		using GameRun second = new GameRun(first.DataDir, More);
 		Assert.Contains("btnGame12", second.Do("wait 5", "screen"));
 		Assert.Contains("MainView", second.Do("key Escape", "wait 2", "screen"));

@@ -194,6 +194,8 @@ public class StageTests
 			setup.Do("wait 5");
 			for (int stage = 1; stage <= 4; stage++)
 				MainManager.Instance.ClearStage(stage, 3);
+			// 4 x 40 points and a replay's 10: the present score stands at 50 of the 120-point cycle.
+			MainManager.Instance.ClearStage(1, 3);
 			dataDir = setup.DataDir;
 		}
 		using GameRun run = new GameRun(dataDir);
@@ -211,6 +213,12 @@ public class StageTests
 		string won = run.Do("drag btnGear 0 -96 0 32", "hold X", "wait 8", "screen");
 		Assert.Contains("lblMission \"2 / 2\"", won);
 		Assert.Contains("imgTitle [result_text_clear]", won);
+		// Two stars, 30 points: the road passes 100 gold at 60 and an item at 80, and the label ends at
+		// the gold saved.
+		Assert.Equal(80, MainManager.Instance.GetRewardPresentScore());
+		int gold = MainManager.Instance.GetUserGold();
+		Assert.Contains("lblGold \"" + gold + "\"", won);
+		Assert.Contains("\"gold\":" + gold, Saved(run, "userInfo.json"));
 
 		// Stage 3 is cleared, so leaving asks for a review first.
 		run.Do("click btnExit", "wait 1");

@@ -45,7 +45,6 @@ namespace UnityEngine
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
 
         // Sound runs on unscaled time, as Unity's does.
         static double Now => Time.unscaledTime;
@@ -86,7 +85,7 @@ namespace UnityEngine
             seek = 0;
         }
 
-        // playOnAwake plays whenever the source becomes enabled; disabling it stops the sound.
+        // m_PlayOnAwake plays whenever the source becomes enabled; disabling it stops the sound.
         void OnEnable()
         {
             if (m_PlayOnAwake && m_Clip != null) Play();

@@ -44,7 +44,6 @@ namespace UnityEngine
             var dst = new GameObject(src.name, true) { template = false };
             dst.activeValue = src.activeValue;
             dst.layer = src.layer;
-            dst.tag = src.tag;
             map[src] = dst;
 
             var st = (RectTransform)src.transform;

@@ -19,7 +19,6 @@ namespace UnityEngine
         static float fixedAccum;
         static bool startsPending;
 
-        public static IReadOnlyList<GameObject> Roots => roots;
         public static bool HasQuit { get; internal set; }
         // Raised at the end of Reset so other parts can clear their own static state.
         public static event Action ResetHooks;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject (components, activity, layer, tag, Find, SendMessage).
+// Stand-in for the Unity engine: GameObject (components, activity, layer, Find, SendMessage).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -28,7 +28,6 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeValue;
         // Unity's old name: reads activeInHierarchy, sets like SetActive.
         public bool active { get => activeInHierarchy; set => SetActive(value); }
@@ -114,16 +113,6 @@ namespace UnityEngine
                 if (c is T t && !c.destroyed) list.Add(t);
             foreach (Transform child in go.transform.children)
                 Collect(child.go, includeInactive, list);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parentT)
-            {
-                if (!t.go.activeInHierarchy) continue;
-                T c = t.go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         // Calls the named method (any access level, 0 or 1 parameter) on every script of this object.

@@ -8,7 +8,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => InputState.held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => InputState.down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => InputState.up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition => InputState.mousePosition;

@@ -105,6 +105,5 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, r as IEnumerator, methodName);
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
     }
 }

@@ -130,7 +130,6 @@ namespace UnityEngine
                     case "layer":
                         go.layer = value.StartsWith("\"") ? LayerMask.NameToLayer((string)Value(root, value, typeof(string))) : (int)Value(root, value, typeof(int));
                         return;
-                    case "tag": go.tag = (string)Value(root, value, typeof(string)); return;
                     case "name": go.name = (string)Value(root, value, typeof(string)); return;
                 }
                 throw new FormatException($"GameObject has no {member}");

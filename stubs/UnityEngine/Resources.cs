@@ -32,6 +32,7 @@ namespace UnityEngine
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) exts = new[] { ".prefab" };
             else if (type == typeof(Sprite) || type == typeof(Texture2D)) exts = new[] { ".png" };
             else if (type == typeof(AudioClip)) exts = new[] { ".wav" };
+            else if (type == typeof(Material)) exts = new[] { ".mat" };
             else return null;
 
             string file = null;
@@ -45,6 +46,7 @@ namespace UnityEngine
             else if (type == typeof(Sprite)) result = Sprite.FromFile(file);
             else if (type == typeof(AudioClip)) result = AudioClip.FromFile(file);
             else if (type == typeof(Texture2D)) result = Texture2D.FromFile(file);
+            else if (type == typeof(Material)) result = new Material();
             else
             {
                 GameObject prefab = LoadPrefab(file);

@@ -110,7 +110,6 @@ namespace UnityEngine
 
         public Vector2 sizeDelta { get => size; set => size = value; }
         public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-        public Vector2 pivot { get => pivotValue; set => pivotValue = value; }
         public Rect rect => new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
     }
 }

@@ -74,7 +74,7 @@ namespace UnityEngine.UI
             if (m_IsOn == value) return;
             m_IsOn = value;
             if (m_Group != null && m_Group.isActiveAndEnabled && IsActive()
-                && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.m_AllowSwitchOff)))
             {
                 m_IsOn = true;
                 m_Group.NotifyToggleOn(this);
@@ -90,10 +90,9 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] bool m_AllowSwitchOff;
+        [SerializeField] internal bool m_AllowSwitchOff;
         List<Toggle> m_Toggles;
 
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
         internal List<Toggle> toggles => m_Toggles ??= new List<Toggle>();
 
         // With no toggle on and switching off not allowed, the first one is turned on.
