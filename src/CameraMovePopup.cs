@@ -62,7 +62,7 @@ public class CameraMovePopup : ViewBase
 
 	public override void Initialize(Dictionary<string, object> options)
 	{
-		// The "exit" option is optional here, but both close paths call _exitCallback.
+		// The "exit" option is optional here; both close paths call _exitCallback when it is set.
 		if (options.ContainsKey("exit"))
 			_exitCallback = options["exit"] as Consts.LambdaFunc;
 
@@ -114,6 +114,7 @@ public class CameraMovePopup : ViewBase
 	{
 		Utils.PlayClickSound("Sounds/SFX/Sn5");
 		MonoSingleton<UIManager>.Instance.Hide(GetViewName(), true);
+		if (_exitCallback != null)
 			_exitCallback();
 	}
 
@@ -127,7 +128,8 @@ public class CameraMovePopup : ViewBase
 		Utils.PlayClickSound("Sounds/SFX/Sn5");
 
 		MonoSingleton<UIManager>.Instance.Hide(GetViewName(), true);
-		_exitCallback();
+		if (_exitCallback != null)
+			_exitCallback();
 		Debug.Log("OnClick");
 	}
 	

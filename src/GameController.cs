@@ -119,7 +119,8 @@ public class GameController : MonoBehaviour
 
 
         GSE_MainClass GSE_SD_TEST_MainClass_tempInstantiate_List = new GSE_MainClass();
-        // When GameRoot is missing, the recording loop is skipped and no records are made.
+        // When GameRoot is missing, the recording loop and the clear phase are skipped and no
+        // records are made.
         if (_tempObject != null)
 
             for (int _gse_count1 = 0; _gse_count1 < _tempObject.transform.childCount; _gse_count1++)
@@ -210,6 +211,7 @@ public class GameController : MonoBehaviour
         strings.Add("Plane");
         strings.Add("Player");
         strings.Add("MissionObject");
+        if (_tempObject != null)
         for (int _child_count1 = 0; _child_count1 < strings.Count; _child_count1++)
         {
             Transform _findObj = _tempObject.transform.Find(strings[_child_count1]);
@@ -254,15 +256,15 @@ public class GameController : MonoBehaviour
             // defaults.
             if (_tempGameObject.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
             if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
         }
         // Player records are placed under the Player group, with the same transform and option
@@ -286,15 +288,15 @@ public class GameController : MonoBehaviour
 
             if (_tempGameObject.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
             if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
         }
 
@@ -319,15 +321,15 @@ public class GameController : MonoBehaviour
 
             if (_tempGameObject.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
             if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
         }
 
@@ -352,15 +354,15 @@ public class GameController : MonoBehaviour
 
             if (_tempGameObject.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
             if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10;
+                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
+                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
             }
 
         }

@@ -700,7 +700,7 @@ public class GameResultPopup : ViewBase
             return;
         }
 
-        Utils.PlayClickAction(_btnRetry.transform);
+        Utils.PlayClickAction(go.transform);
         // click sound
         Utils.PlayClickSound("Sounds/SFX/Sn5");
 

@@ -9,7 +9,7 @@ public class GameScene : MonoBehaviour
 	// Start is called once before the first execution of Update after the MonoBehaviour is created
 	void Start()
 	{
-		for (int i = 0; i < transform.childCount; i++)
+		for (int i = transform.childCount - 1; i >= 0; i--)
 			DestroyImmediate(transform.GetChild(i).gameObject);
 	}
 
@@ -72,7 +72,8 @@ public class GameScene : MonoBehaviour
 				}
 				else
 				{
-					var newGo = Instantiate(new GameObject(), root.transform);
+					var newGo = new GameObject();
+					newGo.transform.SetParent(root.transform, false);
 					newGo.name = categoryList[i];
 				}
 			}
@@ -115,7 +116,7 @@ public class GameScene : MonoBehaviour
 					go.transform.localEulerAngles = new Vector3(data2.Transform[3], data2.Transform[4], data2.Transform[5]) / 10;
 					go.transform.localScale = new Vector3(data2.Transform[6], data2.Transform[7], data2.Transform[8])/ 10;
 
-					if (go.name == "Ground")
+					if (trueName == "Ground")
 					{
 						placeList.Add
 							(
@@ -130,22 +131,22 @@ public class GameScene : MonoBehaviour
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
 					{
 						frameCount = 0;
-						if (Time.deltaTime > 1f / 60f)
+						if (Time.unscaledDeltaTime > 1f / 60f)
 							updateFrameCount = Mathf.Max(1, updateFrameCount - 1);
 						else
 							updateFrameCount += 1;
@@ -171,22 +172,22 @@ public class GameScene : MonoBehaviour
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
 					{
 						frameCount = 0;
-						if (Time.deltaTime > 1f / 60f)
+						if (Time.unscaledDeltaTime > 1f / 60f)
 							updateFrameCount = Mathf.Max(1, updateFrameCount - 1);
 						else
 							updateFrameCount += 1;
@@ -228,22 +229,22 @@ public class GameScene : MonoBehaviour
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
 					{
 						frameCount = 0;
-						if (Time.deltaTime > 1f / 60f)
+						if (Time.unscaledDeltaTime > 1f / 60f)
 							updateFrameCount = Mathf.Max(1, updateFrameCount - 1);
 						else
 							updateFrameCount += 1;
@@ -269,22 +270,22 @@ public class GameScene : MonoBehaviour
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10;
+						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
 					{
 						frameCount = 0;
-						if (Time.deltaTime > 1f / 60f)
+						if (Time.unscaledDeltaTime > 1f / 60f)
 							updateFrameCount = Mathf.Max(1, updateFrameCount - 1);
 						else
 							updateFrameCount += 1;

@@ -55,6 +55,7 @@ public class GdprScene : MonoBehaviour
                         SceneLoader.Instance.SceneLoad(MainScene.GetScenePath());
                     else
                         SceneLoader.Instance.SceneLoad("VelrovoUtil/MoreManager/MoreScene");
+                    yield break;
                 }
             }
 

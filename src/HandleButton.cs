@@ -85,8 +85,9 @@ public class HandleButton : MonoBehaviour,  IPointerDownHandler, IPointerUpHandl
 			float angle = Vector2.Angle(_point, normalPos);
 			
 			//Cross는 z좌표는 좌표계의 Z축 방향에 결과를 리턴, 
-			//Unity에서는 시계방향일경우 z축이 양수로, 시계 반대방향일때는 음수가됨. 해당 Z값을 양수 음수로 차이를 두기위해 dot프로덕트 사용.
-			float direction = (Vector2.Dot(new Vector2(-_point.y, _point.x), normalPos) < 0) ? 1 : -1;
+			// The dot with _point turned 90° counter-clockwise gives that z: negative for a clockwise drag,
+			// which turns the wheel clockwise, to a negative Z angle, as the finger goes.
+			float direction = (Vector2.Dot(new Vector2(-_point.y, _point.x), normalPos) < 0) ? -1 : 1;
 
 			_RotZ += angle * direction;
 			_RotZ = Mathf.Clamp(_RotZ, -540.0f, 540.0f);

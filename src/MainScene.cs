@@ -5,7 +5,7 @@ public class MainScene : MonoBehaviour
 	// Start is called once before the first execution of Update after the MonoBehaviour is created
 	void Start()
 	{
-		for (int i = 0; i < transform.childCount; i++)
+		for (int i = transform.childCount - 1; i >= 0; i--)
 			DestroyImmediate(transform.GetChild(i).gameObject);
 		
 		UIManager.Instance.Cleanse();

@@ -93,12 +93,12 @@ public class MessagePopup : ViewBase {
 			UIManager.Instance.Hide(GetViewName());
 			Utils.PlayClickSound("Sounds/SFX/Sn5");
 
-			_okCallback();
+			if (_okCallback != null) { _okCallback(); }
 		} else if (_type==MessagePopupType.MP_TYPE_YESNO) {
 			UIManager.Instance.Hide(GetViewName());
 			Utils.PlayClickSound("Sounds/SFX/Sn6");
 
-			_noCallback();
+			if (_noCallback != null) { _noCallback(); }
 		}
 	}
 
@@ -130,7 +130,7 @@ public class MessagePopup : ViewBase {
 		Utils.PlayClickSound("Sounds/SFX/Sn6");
 
 		UIManager.Instance.Hide(GetViewName());
-		_noCallback();
+		if (_noCallback != null) { _noCallback(); }
 		Debug.Log("OnClickNo");
 	}
 	protected void OnClickYes(GameObject go) {
@@ -139,7 +139,7 @@ public class MessagePopup : ViewBase {
 		Utils.PlayClickSound("Sounds/SFX/Sn5");
 
 		UIManager.Instance.Hide(GetViewName());
-		_yesCallback();
+		if (_yesCallback != null) { _yesCallback(); }
 		Debug.Log("OnClickYes");
 	}
 	protected void OnClickYes2(GameObject go) {
@@ -148,7 +148,7 @@ public class MessagePopup : ViewBase {
 		Utils.PlayClickSound("Sounds/SFX/Sn5");
 
 		UIManager.Instance.Hide(GetViewName());
-		_okCallback();
+		if (_okCallback != null) { _okCallback(); }
 		Debug.Log("OnClickYes2");
 	}
 }

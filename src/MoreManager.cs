@@ -165,6 +165,7 @@ public class MoreManager : MonoBehaviour
         yield return www;
         if (www.error != null)
         {
+            www.Dispose();
             yield break;
         }
         Instance.setMoreJson(www.text);
@@ -434,6 +435,7 @@ public class MoreManager : MonoBehaviour
         yield return www;
         if (www.bytes.Length == 0)
         {
+            www.Dispose();
             yield break;
         }
         byte[] www_bytes = www.bytes;
@@ -480,6 +482,7 @@ public class MoreManager : MonoBehaviour
         yield return www;
         if (www.bytes.Length == 0)
         {
+            www.Dispose();
             yield break;
         }
         byte[] www_bytes = www.bytes;
@@ -513,8 +516,11 @@ public class MoreManager : MonoBehaviour
                     return;
                 }
                 byte[] tempfile = System.IO.File.ReadAllBytes(g_etcInfo[i].strfile);
+                Texture2D tempTexture = new Texture2D(2, 2);
+                bool isImage = tempTexture.LoadImage(tempfile);
+                Destroy(tempTexture);
 
-                if ((tempfile.Length != 0) && (!new Texture2D(2, 2).LoadImage(tempfile)))
+                if ((tempfile.Length != 0) && (!isImage))
                 {
                     System.IO.File.Delete(g_etcInfo[i].strfile);
                     g_etcInfo[i].strfile = string.Empty;
@@ -537,7 +543,10 @@ public class MoreManager : MonoBehaviour
                     return;
                 }
                 byte[] tempfile = System.IO.File.ReadAllBytes(info.strImgfile);
-                if ((tempfile.Length != 0) && (!new Texture2D(2, 2).LoadImage(tempfile)))
+                Texture2D tempTexture = new Texture2D(2, 2);
+                bool isImage = tempTexture.LoadImage(tempfile);
+                Destroy(tempTexture);
+                if ((tempfile.Length != 0) && (!isImage))
                 {
                     System.IO.File.Delete(info.strImgfile);
                     info.strImgfile = string.Empty;

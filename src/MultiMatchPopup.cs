@@ -26,11 +26,17 @@ public class MultiMatchPopup : ViewBase
 	protected string name2 = string.Empty;
 	protected string nation2 = string.Empty;
 
+	protected Sequence _searchSeq;
+
 	public static string GetViewName() {
 		return "MultiMatchPopup";
 	}
 
 	void Start () {
+	}
+
+	void OnDestroy() {
+		_searchSeq.Kill();
 	}
 
 	protected override void SetChild() {
@@ -52,7 +58,9 @@ public class MultiMatchPopup : ViewBase
     }
 
 	private void SetChildManually() {
+		_searchSeq.Kill();
 		Sequence seq = DOTween.Sequence();
+		_searchSeq = seq;
 		seq.Join(DOTween.Sequence().Append(_imgSearch.transform.DOLocalMoveX(_imgSearch.transform.localPosition.x+20f, 2f).SetEase(Ease.InOutSine)).Append(_imgSearch.transform.DOLocalMoveX(_imgSearch.transform.localPosition.x, 2f).SetEase(Ease.InOutSine)))
 		.Join(DOTween.Sequence().Append(_imgSearch.transform.DOLocalMoveY(_imgSearch.transform.localPosition.y+5f, 0.5f).SetEase(Ease.InOutSine)).Append(_imgSearch.transform.DOLocalMoveY(_imgSearch.transform.localPosition.y-5f, 1f).SetEase(Ease.InOutSine)).Append(_imgSearch.transform.DOLocalMoveY(_imgSearch.transform.localPosition.y, 0.5f).SetEase(Ease.InOutSine)).SetLoops(2)).SetLoops(-1).SetEase(Ease.Linear);
 		seq.Play();

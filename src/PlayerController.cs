@@ -72,8 +72,9 @@ public class PlayerController : MonoBehaviour
             _speed = Mathf.MoveTowards(_speed, 0, _coast * dt);
         }
 
-        // Backing up with the wheel turned swings the nose the other way, as a real car does.
-        transform.Rotate(0, _btnHand.GetAngle() / 540.0f * _turnRate * _speed * dt, 0);
+        // A wheel turned clockwise (a negative angle) turns right; backing up with the wheel turned
+        // swings the nose the other way, as a real car does.
+        transform.Rotate(0, -_btnHand.GetAngle() / 540.0f * _turnRate * _speed * dt, 0);
         _rigidbody.velocity = transform.forward * _speed;
 
         _btnHand.SetToZeroVelocity(Mathf.Abs(_speed) * _handleReturn);

@@ -195,8 +195,8 @@ public class SBTextAlign : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             {
                 // minus current position
 
-               if (_applyIndex > _realIndex) { value -= maxHeight;}
-               else { value -= minHeight; }
+               if (_applyIndex > _realIndex) { value -= maxHeight - SCROLL_SHIFT_OFFSET;}
+               else { value -= minHeight + SCROLL_SHIFT_OFFSET; }
 
                 resetTextBox();
 

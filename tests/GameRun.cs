@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -66,6 +67,20 @@ public sealed class GameRun : IDisposable
 		try { act(); }
 		finally { Console.SetOut(output); Console.SetError(error); }
 		return text.ToString();
+	}
+
+	/// <summary>
+	/// Each later load of the scene at path holds two objects named Leftover under its UIRoot, as its
+	/// scene file might.
+	/// </summary>
+	public static void LeaveUnderUIRoot(string path)
+	{
+		SceneManager.sceneLoaded += (scene, mode) =>
+		{
+			if (scene.path != path) return;
+			for (int i = 0; i < 2; i++)
+				new GameObject("Leftover").transform.SetParent(Find("UIRoot").transform, false);
+		};
 	}
 
 	public static GameObject Find(string nameOrPath)

@@ -14,8 +14,10 @@ public class MainScreenTests
 	public void IntroLeadsToMainScreenWithFirstStageOpen()
 	{
 		using GameRun run = new GameRun();
+		GameRun.LeaveUnderUIRoot(MainScene.GetScenePath());
 		string screen = run.Do("wait 5", "screen");
 
+		Assert.DoesNotContain("Leftover", screen);
 		Assert.Contains("lblStar \"0 / 18\"", screen);
 		Assert.Contains("btnStage1 [stage_unlock]", screen);
 		Assert.Contains("btnStage2 [stage_lock] (disabled)", screen);

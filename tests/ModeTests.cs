@@ -1,7 +1,8 @@
 /*
  * Jobs 9, 10 and 20: the challenge reached by its caller, the multiplayer match and ghost race from
  * the device's notice, and the level rebuild of GameController on a placed GameRoot; then the rules
- * they rest on: the ghost's end states, the decoration around ground tiles, challenge gold.
+ * they rest on: a controller without GameRoot, the ghost's end states, the decoration around ground
+ * tiles, challenge gold.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -116,8 +117,8 @@ public class ModeTests
 		Put("Plane", "Ground", "Ground (1)", new Vector3(0, 0, 30));
 		Put("Player", "PlayerCar", "PlayerCar (2)", new Vector3(0.04f, 0, -8.26f));
 		CartObject cart = Put("Object", "Cart", "Cart (1)", new Vector3(-12, 0, 30), 90).GetComponent<CartObject>();
-		cart._moveVelo = 3;
-		cart._waitTime = 2;
+		cart._moveVelo = 2.5f;
+		cart._waitTime = 1.5f;
 		cart._distance = 24;
 		Put("MissionObject", "ParkingArea", "ParkingArea", new Vector3(0, 0, 36));
 		root.AddComponent<GameController>();
@@ -132,7 +133,7 @@ public class ModeTests
 		Assert.NotNull(player.GetComponent<PlayerController>());
 		CartObject rebuilt = root.transform.Find("Object/Cart (1)").GetComponent<CartObject>();
 		Assert.NotSame(cart, rebuilt);
-		Assert.Equal((3f, 2f, 24f), (rebuilt._moveVelo, rebuilt._waitTime, rebuilt._distance));
+		Assert.Equal((2.5f, 1.5f, 24f), (rebuilt._moveVelo, rebuilt._waitTime, rebuilt._distance));
 		Assert.Equal(90, R(rebuilt.transform.localEulerAngles.y));
 		Assert.NotNull(root.transform.Find("MissionObject/ParkingArea/Cross"));
 		Assert.NotNull(GameRun.Find("UICamera").GetComponent<Camera>());
@@ -140,6 +141,26 @@ public class ModeTests
 		Assert.DoesNotContain("Leftover", screen);
 		Assert.Contains("GameView", screen);
 		Assert.Contains("CameraMovePopup", screen);
+	}
+
+	[Fact]
+	public void GameControllerWithoutGameRootKeepsPlacedObjectsAndStartsStageView()
+	{
+		using GameRun run = new GameRun();
+		Engine.Reset();
+		new GameObject("UIRoot").transform.position = new Vector3(640, 360, 0);
+		GameObject level = new GameObject("Level");
+		level.SetActive(false);
+		Transform Group(string name) { Transform t = new GameObject(name).transform; t.SetParent(level.transform, false); return t; }
+		GameObject car = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/Player/PlayerCar"), Group("Player"));
+		Object.Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/MissionObject/ParkingArea"), Group("MissionObject"));
+		level.AddComponent<GameController>();
+		level.SetActive(true);
+
+		string screen = run.Do("wait 1", "screen");
+		Assert.True(car != null);
+		Assert.NotNull(GameRun.Find("UICamera"));
+		Assert.Contains("GameView", screen);
 	}
 
 	[Fact]

@@ -124,7 +124,7 @@ public class PopupTests
 
 		GameObject next = GameRun.Find("btnNext");
 		Engine.PointerDown(next, Vector2.zero);
-		Engine.Frame();
+		Engine.Frame(0.05f);
 		Assert.Equal(0.9f, next.transform.localScale.x, 3);
 		Engine.PointerUp(next, Vector2.zero);
 		Engine.Click(next);
@@ -133,6 +133,17 @@ public class PopupTests
 		Assert.Equal(1f, next.transform.localScale.x, 3);
 		Assert.Contains("secondPage", screen);
 		Assert.Contains("lblText1 \"What we collect", screen);
+
+		// Three 84-high paragraphs: past 84 + 84 + 50 the window moves one on and the position drops
+		// by the paragraph that left the top; below 84 - 50 it moves back and rises by it again.
+		RectTransform content = GameRun.Find("content").GetComponent<RectTransform>();
+		content.anchoredPosition = new Vector2(0, 220);
+		Engine.Frame();
+		Assert.Equal(136f, content.anchoredPosition.y, 1);
+		Assert.Contains("lblText1 \"Why we collect", run.Do("wait 1", "screen"));
+		content.anchoredPosition = new Vector2(0, 30);
+		Engine.Frame();
+		Assert.Equal(114f, content.anchoredPosition.y, 1);
 
 		screen = run.Do("drag content 0 0 0 400", "wait 1", "screen");
 		Assert.Contains("lblText3 \"Your choice", screen);

@@ -1,8 +1,9 @@
 /*
  * Jobs 6, 7 and 8 through the start: a stage played from its button to a won and a lost result, the
- * pause popup, the shield item; then the rules they rest on: crashes and lives, the shield's end and
- * the mission order.
+ * pause popup, the shield item; then the rules they rest on: the wheel, popups closed without their
+ * callbacks, crashes and lives, the shield's end and the mission order.
  */
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -32,8 +33,10 @@ public class StageTests
 	public void StageIsWonFromItsButtonThenLostByCrashingWithContinueRetryAndExit()
 	{
 		using GameRun run = new GameRun();
+		GameRun.LeaveUnderUIRoot(GameScene.GetScenePath());
 		run.Do("wait 5", "click ScrollItem0/btnStage1", "wait 6");
 		Assert.True(Shown("CameraMovePopup"));
+		Assert.False(Shown("Leftover"));
 		run.Do("click btnClose", "wait 1");
 		Assert.True(Shown("TutorialPopup"));
 		run.Do("wait 7");
@@ -149,9 +152,48 @@ public class StageTests
 	}
 
 	[Fact]
+	public void WheelTurnsTheWayTheFingerGoesAndTheCarFollowsIt()
+	{
+		using GameRun run = StartStage(4);
+		Transform car = GameRun.Find("PlayerCar").transform;
+		float yaw = car.eulerAngles.y;
+		// From the top of the wheel to its right: a clockwise quarter turn, a negative Z angle.
+		run.Do("hold X", "drag btnHand 0 100 100 0");
+		Assert.InRange(GameRun.Find("btnHand").transform.localEulerAngles.z, 260f, 280f);
+		run.Do("wait 0.5", "release X");
+		Assert.InRange((car.eulerAngles.y - yaw + 360) % 360, 0.1f, 90f);
+	}
+
+	[Fact]
+	public void PreviewAndMessagePopupsCloseWithoutTheirOptionalCallbacks()
+	{
+		using GameRun run = StartStage(4);
+		Dictionary<string, object> Message(MessagePopupType type) => new Dictionary<string, object> { { "type", type } };
+		string log = GameRun.Printed(() =>
+		{
+			UIManager.Instance.Show<CameraMovePopup>();
+			run.Do("click btnClose", "wait 0.1");
+			UIManager.Instance.Show<CameraMovePopup>();
+			run.Do("key Escape");
+			UIManager.Instance.Show<MessagePopup>(Message(MessagePopupType.MP_TYPE_OK));
+			run.Do("click btnYes2", "wait 0.1");
+			UIManager.Instance.Show<MessagePopup>(Message(MessagePopupType.MP_TYPE_OK));
+			run.Do("key Escape");
+			UIManager.Instance.Show<MessagePopup>(Message(MessagePopupType.MP_TYPE_YESNO));
+			run.Do("key Escape");
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(Shown("CameraMovePopup"));
+		Assert.False(Shown("MessagePopup"));
+	}
+
+	[Fact]
 	public void CrashesCostLivesUntilTheStageIsLostAndALifeItemGivesOneBack()
 	{
 		using GameRun run = StartStage(4);
+		// The map's cart keeps the tenths of its speed and wait.
+		CartObject cart = GameRun.Find("Cart").GetComponent<CartObject>();
+		Assert.Equal((2.5f, 1.5f, 24f), (cart._moveVelo, cart._waitTime, cart._distance));
 		View.AddCrashCount(Vector3.zero);
 		Assert.False(Shown("imgLifeBg2/imgLife"));
 		Assert.True(Shown("Particle_Crash(Clone)"));

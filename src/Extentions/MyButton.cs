@@ -58,7 +58,7 @@ namespace Extentions
         {
             safteyCheck();
             if (setHoverSprite)
-                targetGraphic.GetComponent<Image>().sprite = hoverSprite;
+                targetGraphic.GetComponent<Image>().sprite = staticSprite;
             else
                 hoverSprite = null;
 
@@ -182,6 +182,8 @@ namespace Extentions
                 base.targetGraphic.GetComponent<Image>().sprite = hoverSprite;
             hover = true;
             audioToPlayOnHover ??= Resources.Load<AudioSource>(UIConstants.DefaultButtonSound);
+            if (audioToPlayOnHover != null && playHoverSound)
+                SpawnerSFX.SpawnAudio(audioToPlayOnHover);
         }
 
         /// <summary>
@@ -207,6 +209,7 @@ namespace Extentions
             var btn = gameObject.GetComponent<Button>();
             if (btn)
                 DestroyImmediate(btn); // can cause crash
+            audioToPlayOnClick ??= Resources.Load<AudioSource>(UIConstants.DefaultButtonSound);
             if (audioToPlayOnClick == null)
                 playClickSound = false;
             if (audioToPlayOnHover == null)
@@ -229,7 +232,7 @@ namespace Extentions
 
         void fireScaleAnimation()
         {
-            if (!scaleOnClick || fireOnlyOnce || gameObject == null || !gameObject.activeInHierarchy)
+            if (!scaleOnClick || gameObject == null || !gameObject.activeInHierarchy)
             {
                 if (fireScale)
                     fireScale = false;
@@ -240,9 +243,9 @@ namespace Extentions
 
             scale = 1f - delta;
 
-            gameObject.transform.DOScale(scale, scaleDuration / 1000).SetUpdate(true).OnComplete(() =>
+            gameObject.transform.DOScale(scale, scaleDuration).SetUpdate(true).OnComplete(() =>
             {
-                gameObject.transform.DOScale(1f, scaleDuration / 1000).SetUpdate(true).OnComplete(() =>
+                gameObject.transform.DOScale(1f, scaleDuration).SetUpdate(true).OnComplete(() =>
                 {
                     fireScale = false;
                 });
