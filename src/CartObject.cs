@@ -31,22 +31,22 @@ public class CartObject : MonoBehaviour
 
         // The zero relative move acts as a _waitTime delay while the cart is hidden. DOTween
         // drives the sequence rather than Update, so it keeps running while the object is inactive
-        // and EnOn can show the cart again.
+        // and ShowCart can show the cart again.
         _mySequence
             .Append(transform.DOLocalMove(tempEndPoint, _moveTime)
             .SetRelative(true).SetEase(Ease.InOutSine))
-            .AppendCallback(DisOn)
+            .AppendCallback(HideCart)
             .Append(transform.DOLocalMove(Vector3.zero, _waitTime)
             .SetRelative(true).SetEase(Ease.Linear))
-            .AppendCallback(EnOn)
+            .AppendCallback(ShowCart)
             .SetLoops(-1, LoopType.Restart);
 
     }
-    void DisOn()
+    void HideCart()
     {
         gameObject.SetActive(false);
     }
-    void EnOn()
+    void ShowCart()
     {
         gameObject.SetActive(true);
     }

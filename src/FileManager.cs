@@ -37,20 +37,20 @@ public class FileManager : MonoSingleton<FileManager>
     public Consts.HardWareInfo ReadHardInfo()
     {
         string text = MonoSingleton<FileManager>.Instance.ReadFile("/Json/hardwareInfo.json");
-        Consts.HardWareInfo userInfo;
+        Consts.HardWareInfo hardInfo;
         if (string.IsNullOrEmpty(text) == false)
         {
-            userInfo = JsonUtility.FromJson<Consts.HardWareInfo>(text);
+            hardInfo = JsonUtility.FromJson<Consts.HardWareInfo>(text);
         }
         else
         {
-            userInfo = new Consts.HardWareInfo();
+            hardInfo = new Consts.HardWareInfo();
         }
-        return userInfo;
+        return hardInfo;
     }
-    public void WriteHardInfo(Consts.HardWareInfo userInfo)
+    public void WriteHardInfo(Consts.HardWareInfo hardInfo)
     {
-        string jsonstring = JsonUtility.ToJson(userInfo);
+        string jsonstring = JsonUtility.ToJson(hardInfo);
         MonoSingleton<FileManager>.Instance.WriteFile(jsonstring, "/Json/hardwareInfo.json");
     }
 

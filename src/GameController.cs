@@ -35,10 +35,10 @@ public class GameController : MonoBehaviour
 
         // UIRoot must exist or this throws. DestroyImmediate is needed because Destroy waits until
         // frame end, so childCount would never drop and the loop would not end.
-        GameObject _uiRoot = GameObject.Find("UIRoot");
-        while (_uiRoot.transform.childCount > 0)
+        GameObject uiRoot = GameObject.Find("UIRoot");
+        while (uiRoot.transform.childCount > 0)
         {
-            DestroyImmediate(_uiRoot.transform.GetChild(0).gameObject);
+            DestroyImmediate(uiRoot.transform.GetChild(0).gameObject);
         }
 
         if (refreshObject)
@@ -114,89 +114,89 @@ public class GameController : MonoBehaviour
     /// </summary>
     void RefreshObject()
     {
-        GameObject _tempObject;
-        _tempObject = GameObject.Find("GameRoot");
+        GameObject gameRoot;
+        gameRoot = GameObject.Find("GameRoot");
 
 
-        GSE_MainClass GSE_SD_TEST_MainClass_tempInstantiate_List = new GSE_MainClass();
+        GSE_MainClass records = new GSE_MainClass();
         // When GameRoot is missing, the recording loop and the clear phase are skipped and no
         // records are made.
-        if (_tempObject != null)
+        if (gameRoot != null)
 
-            for (int _gse_count1 = 0; _gse_count1 < _tempObject.transform.childCount; _gse_count1++)
+            for (int i = 0; i < gameRoot.transform.childCount; i++)
             {
-                List<GSE_SubClass> _tempgSE_SubClass = null;
-                GameObject _child_Obj = _tempObject.transform.GetChild(_gse_count1).gameObject;
+                List<GSE_SubClass> recordList = null;
+                GameObject group = gameRoot.transform.GetChild(i).gameObject;
                 // Only children named Plane, Object, Player or MissionObject are recorded; any
                 // other group leaves the list null and is skipped.
-                if (_child_Obj.name.CompareTo("Plane") == 0)
-                    _tempgSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlane;
+                if (group.name.CompareTo("Plane") == 0)
+                    recordList = records.InGamePlane;
 
-                if (_child_Obj.name.CompareTo("Object") == 0)
-                    _tempgSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGameObject;
+                if (group.name.CompareTo("Object") == 0)
+                    recordList = records.InGameObject;
 
-                if (_child_Obj.name.CompareTo("Player") == 0)
-                    _tempgSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlayer;
+                if (group.name.CompareTo("Player") == 0)
+                    recordList = records.InGamePlayer;
 
-                if (_child_Obj.name.CompareTo("MissionObject") == 0)
-                    _tempgSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGameMissionObject;
+                if (group.name.CompareTo("MissionObject") == 0)
+                    recordList = records.InGameMissionObject;
 
-                if (_tempgSE_SubClass != null)
+                if (recordList != null)
                 {
-                    for (int _inGame_count1 = 0; _inGame_count1 < _child_Obj.transform.childCount; _inGame_count1++)
+                    for (int j = 0; j < group.transform.childCount; j++)
                     {
-                        Transform _list_child_Obj = _child_Obj.transform.GetChild(_inGame_count1);
+                        Transform child = group.transform.GetChild(j);
 
 
 
-                        GSE_SubClass _tempSubClassL = new GSE_SubClass();
-                        _tempSubClassL.Name = _list_child_Obj.name;
+                        GSE_SubClass record = new GSE_SubClass();
+                        record.Name = child.name;
 
                         // Player entries are renamed PlayerCar whatever their scene name, so the
                         // rebuild always loads Prefabs/Ingame/Player/PlayerCar.
-                        if (_tempgSE_SubClass == GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlayer)
+                        if (recordList == records.InGamePlayer)
                         {
-                            _tempSubClassL.Name = "PlayerCar";
+                            record.Name = "PlayerCar";
                         }
 
                         // Values are stored as tenths rounded to ints, which keeps 0.1 precision:
                         // x = 3.46 becomes 34.6, rounds to 35 and is restored as 3.5. Math.Round
                         // rounds a midpoint to even, so an exact 12.5 becomes 12.
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localPosition.x * 10, 0)); // local 값으로 기록
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localPosition.y * 10, 0));
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localPosition.z * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localPosition.x * 10, 0)); // local 값으로 기록
+                        record.Transform.Add((int)Math.Round(child.transform.localPosition.y * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localPosition.z * 10, 0));
 
                         // eulerAngles are read in the 0 to 360 range, so a rotation of -10 degrees
                         // is stored as 3500.
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localRotation.eulerAngles.x * 10, 0));
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localRotation.eulerAngles.y * 10, 0));
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localRotation.eulerAngles.z * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localRotation.eulerAngles.x * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localRotation.eulerAngles.y * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localRotation.eulerAngles.z * 10, 0));
 
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localScale.x * 10, 0));
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localScale.y * 10, 0));
-                        _tempSubClassL.Transform.Add((int)Math.Round(_list_child_Obj.transform.localScale.z * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localScale.x * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localScale.y * 10, 0));
+                        record.Transform.Add((int)Math.Round(child.transform.localScale.z * 10, 0));
 
                         // Only carts and patrol cars get Option values, always in the order
                         // _moveVelo, _waitTime, _distance, each in tenths; the rebuild reads them
                         // back by index 0, 1 and 2.
-                        if (_list_child_Obj.GetComponent<CartObject>() != null)
+                        if (child.GetComponent<CartObject>() != null)
                         {
                             // Serialize cart
 
-                            _tempSubClassL.Option.Add((int)Math.Round(_list_child_Obj.GetComponent<CartObject>()._moveVelo * 10, 0));
-                            _tempSubClassL.Option.Add((int)Math.Round(_list_child_Obj.GetComponent<CartObject>()._waitTime * 10, 0));
-                            _tempSubClassL.Option.Add((int)Math.Round(_list_child_Obj.GetComponent<CartObject>()._distance * 10, 0));
+                            record.Option.Add((int)Math.Round(child.GetComponent<CartObject>()._moveVelo * 10, 0));
+                            record.Option.Add((int)Math.Round(child.GetComponent<CartObject>()._waitTime * 10, 0));
+                            record.Option.Add((int)Math.Round(child.GetComponent<CartObject>()._distance * 10, 0));
                         }
-                        if (_list_child_Obj.GetComponent<PatrolCarObject>() != null)
+                        if (child.GetComponent<PatrolCarObject>() != null)
                         {
                             // Serialize PatrolCar
-                            _tempSubClassL.Option.Add((int)Math.Round(_list_child_Obj.GetComponent<PatrolCarObject>()._moveVelo * 10, 0));
-                            _tempSubClassL.Option.Add((int)Math.Round(_list_child_Obj.GetComponent<PatrolCarObject>()._waitTime * 10, 0));
-                            _tempSubClassL.Option.Add((int)Math.Round(_list_child_Obj.GetComponent<PatrolCarObject>()._distance * 10, 0));
+                            record.Option.Add((int)Math.Round(child.GetComponent<PatrolCarObject>()._moveVelo * 10, 0));
+                            record.Option.Add((int)Math.Round(child.GetComponent<PatrolCarObject>()._waitTime * 10, 0));
+                            record.Option.Add((int)Math.Round(child.GetComponent<PatrolCarObject>()._distance * 10, 0));
                         }
 
 
-                        _tempgSE_SubClass.Add(_tempSubClassL);
+                        recordList.Add(record);
                     }
                 }
             }
@@ -206,21 +206,21 @@ public class GameController : MonoBehaviour
 
         // In the clear phase, DestroyImmediate empties each group at once, so the while loops end
         // and the rebuilt children are the only ones left under each group.
-        List<string> strings = new List<string>();
-        strings.Add("Object");
-        strings.Add("Plane");
-        strings.Add("Player");
-        strings.Add("MissionObject");
-        if (_tempObject != null)
-        for (int _child_count1 = 0; _child_count1 < strings.Count; _child_count1++)
+        List<string> categoryList = new List<string>();
+        categoryList.Add("Object");
+        categoryList.Add("Plane");
+        categoryList.Add("Player");
+        categoryList.Add("MissionObject");
+        if (gameRoot != null)
+        for (int i = 0; i < categoryList.Count; i++)
         {
-            Transform _findObj = _tempObject.transform.Find(strings[_child_count1]);
+            Transform group = gameRoot.transform.Find(categoryList[i]);
 
-            if (_findObj != null)
+            if (group != null)
             {
-                while (_findObj.childCount > 0)
+                while (group.childCount > 0)
                 {
-                    DestroyImmediate(_findObj.GetChild(0).gameObject);
+                    DestroyImmediate(group.GetChild(0).gameObject);
                 }
             }
         }
@@ -232,137 +232,137 @@ public class GameController : MonoBehaviour
         // first space: "Tree (3)" loads Prefabs/Ingame/Plane/Tree, and the clone keeps the full
         // name "Tree (3)". A missing prefab makes Resources.Load return null and Instantiate
         // throw.
-        for (int _object_count1 = 0; _object_count1 < GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlane.Count; _object_count1++)
+        for (int i = 0; i < records.InGamePlane.Count; i++)
         {
-            GSE_SubClass TempGSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlane[_object_count1];
-            string PrefabsPath = "Plane";
-            string NameCode1 = TempGSE_SubClass.Name;
-            string NameCode2 = TempGSE_SubClass.Name.Split(' ')[0];
+            GSE_SubClass record = records.InGamePlane[i];
+            string category = "Plane";
+            string objName = record.Name;
+            string prefabName = record.Name.Split(' ')[0];
 
-            GameObject _tempGameObject = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + PrefabsPath + "/" + NameCode2),
-                _tempObject.transform.Find(PrefabsPath));
-            _tempGameObject.name = NameCode1;
+            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + category + "/" + prefabName),
+                gameRoot.transform.Find(category));
+            obj.name = objName;
             // Dividing by 10 undoes the recording scale, so a stored 35 places the object at 3.5.
-            _tempGameObject.transform.localPosition = new Vector3(TempGSE_SubClass.Transform[0], TempGSE_SubClass.Transform[1],
-                TempGSE_SubClass.Transform[2]) / 10;
-            _tempGameObject.transform.localEulerAngles = new Vector3(TempGSE_SubClass.Transform[3], TempGSE_SubClass.Transform[4],
-                TempGSE_SubClass.Transform[5]) / 10;
-            _tempGameObject.transform.localScale = new Vector3(TempGSE_SubClass.Transform[6], TempGSE_SubClass.Transform[7],
-                TempGSE_SubClass.Transform[8]) / 10;
+            obj.transform.localPosition = new Vector3(record.Transform[0], record.Transform[1],
+                record.Transform[2]) / 10;
+            obj.transform.localEulerAngles = new Vector3(record.Transform[3], record.Transform[4],
+                record.Transform[5]) / 10;
+            obj.transform.localScale = new Vector3(record.Transform[6], record.Transform[7],
+                record.Transform[8]) / 10;
 
 
             // These assignments happen right after Instantiate, before the component's Start runs,
             // so CartObject builds its tween from the restored values rather than the prefab
             // defaults.
-            if (_tempGameObject.GetComponent<CartObject>() != null)
+            if (obj.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<CartObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<CartObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<CartObject>()._distance = record.Option[2] / 10f;
             }
-            if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
+            if (obj.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<PatrolCarObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<PatrolCarObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<PatrolCarObject>()._distance = record.Option[2] / 10f;
             }
         }
         // Player records are placed under the Player group, with the same transform and option
         // handling as planes.
-        for (int _object_count1 = 0; _object_count1 < GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlayer.Count; _object_count1++)
+        for (int i = 0; i < records.InGamePlayer.Count; i++)
         {
-            GSE_SubClass TempGSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGamePlayer[_object_count1];
-            string PrefabsPath = "Player";
-            string NameCode1 = TempGSE_SubClass.Name;
-            string NameCode2 = TempGSE_SubClass.Name.Split(' ')[0];
+            GSE_SubClass record = records.InGamePlayer[i];
+            string category = "Player";
+            string objName = record.Name;
+            string prefabName = record.Name.Split(' ')[0];
 
-            GameObject _tempGameObject = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + PrefabsPath + "/" + NameCode2),
-                _tempObject.transform.Find(PrefabsPath));
-            _tempGameObject.name = NameCode1;
-            _tempGameObject.transform.localPosition = new Vector3(TempGSE_SubClass.Transform[0], TempGSE_SubClass.Transform[1],
-                TempGSE_SubClass.Transform[2]) / 10;
-            _tempGameObject.transform.localEulerAngles = new Vector3(TempGSE_SubClass.Transform[3], TempGSE_SubClass.Transform[4],
-                TempGSE_SubClass.Transform[5]) / 10;
-            _tempGameObject.transform.localScale = new Vector3(TempGSE_SubClass.Transform[6], TempGSE_SubClass.Transform[7],
-                TempGSE_SubClass.Transform[8]) / 10;
+            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + category + "/" + prefabName),
+                gameRoot.transform.Find(category));
+            obj.name = objName;
+            obj.transform.localPosition = new Vector3(record.Transform[0], record.Transform[1],
+                record.Transform[2]) / 10;
+            obj.transform.localEulerAngles = new Vector3(record.Transform[3], record.Transform[4],
+                record.Transform[5]) / 10;
+            obj.transform.localScale = new Vector3(record.Transform[6], record.Transform[7],
+                record.Transform[8]) / 10;
 
-            if (_tempGameObject.GetComponent<CartObject>() != null)
+            if (obj.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<CartObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<CartObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<CartObject>()._distance = record.Option[2] / 10f;
             }
-            if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
+            if (obj.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<PatrolCarObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<PatrolCarObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<PatrolCarObject>()._distance = record.Option[2] / 10f;
             }
         }
 
         // Objects are rebuilt after planes and players, so instances are created in that group
         // order.
-        for (int _object_count1 = 0; _object_count1 < GSE_SD_TEST_MainClass_tempInstantiate_List.InGameObject.Count; _object_count1++)
+        for (int i = 0; i < records.InGameObject.Count; i++)
         {
-            GSE_SubClass TempGSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGameObject[_object_count1];
-            string PrefabsPath = "Object";
-            string NameCode1 = TempGSE_SubClass.Name;
-            string NameCode2 = TempGSE_SubClass.Name.Split(' ')[0];
+            GSE_SubClass record = records.InGameObject[i];
+            string category = "Object";
+            string objName = record.Name;
+            string prefabName = record.Name.Split(' ')[0];
 
-            GameObject _tempGameObject = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + PrefabsPath + "/" + NameCode2),
-                _tempObject.transform.Find(PrefabsPath));
-            _tempGameObject.name = NameCode1;
-            _tempGameObject.transform.localPosition = new Vector3(TempGSE_SubClass.Transform[0], TempGSE_SubClass.Transform[1],
-                TempGSE_SubClass.Transform[2]) / 10;
-            _tempGameObject.transform.localEulerAngles = new Vector3(TempGSE_SubClass.Transform[3], TempGSE_SubClass.Transform[4],
-                TempGSE_SubClass.Transform[5]) / 10;
-            _tempGameObject.transform.localScale = new Vector3(TempGSE_SubClass.Transform[6], TempGSE_SubClass.Transform[7],
-                TempGSE_SubClass.Transform[8]) / 10;
+            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + category + "/" + prefabName),
+                gameRoot.transform.Find(category));
+            obj.name = objName;
+            obj.transform.localPosition = new Vector3(record.Transform[0], record.Transform[1],
+                record.Transform[2]) / 10;
+            obj.transform.localEulerAngles = new Vector3(record.Transform[3], record.Transform[4],
+                record.Transform[5]) / 10;
+            obj.transform.localScale = new Vector3(record.Transform[6], record.Transform[7],
+                record.Transform[8]) / 10;
 
-            if (_tempGameObject.GetComponent<CartObject>() != null)
+            if (obj.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<CartObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<CartObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<CartObject>()._distance = record.Option[2] / 10f;
             }
-            if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
+            if (obj.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<PatrolCarObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<PatrolCarObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<PatrolCarObject>()._distance = record.Option[2] / 10f;
             }
         }
 
 
         // Mission objects come last, under GameRoot's MissionObject group.
-        for (int _object_count1 = 0; _object_count1 < GSE_SD_TEST_MainClass_tempInstantiate_List.InGameMissionObject.Count; _object_count1++)
+        for (int i = 0; i < records.InGameMissionObject.Count; i++)
         {
-            GSE_SubClass TempGSE_SubClass = GSE_SD_TEST_MainClass_tempInstantiate_List.InGameMissionObject[_object_count1];
-            string PrefabsPath = "MissionObject";
-            string NameCode1 = TempGSE_SubClass.Name;
-            string NameCode2 = TempGSE_SubClass.Name.Split(' ')[0];
+            GSE_SubClass record = records.InGameMissionObject[i];
+            string category = "MissionObject";
+            string objName = record.Name;
+            string prefabName = record.Name.Split(' ')[0];
 
-            GameObject _tempGameObject = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + PrefabsPath + "/" + NameCode2),
-                _tempObject.transform.Find(PrefabsPath));
-            _tempGameObject.name = NameCode1;
-            _tempGameObject.transform.localPosition = new Vector3(TempGSE_SubClass.Transform[0], TempGSE_SubClass.Transform[1],
-                TempGSE_SubClass.Transform[2]) / 10;
-            _tempGameObject.transform.localEulerAngles = new Vector3(TempGSE_SubClass.Transform[3], TempGSE_SubClass.Transform[4],
-                TempGSE_SubClass.Transform[5]) / 10;
-            _tempGameObject.transform.localScale = new Vector3(TempGSE_SubClass.Transform[6], TempGSE_SubClass.Transform[7],
-                TempGSE_SubClass.Transform[8]) / 10;
+            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + category + "/" + prefabName),
+                gameRoot.transform.Find(category));
+            obj.name = objName;
+            obj.transform.localPosition = new Vector3(record.Transform[0], record.Transform[1],
+                record.Transform[2]) / 10;
+            obj.transform.localEulerAngles = new Vector3(record.Transform[3], record.Transform[4],
+                record.Transform[5]) / 10;
+            obj.transform.localScale = new Vector3(record.Transform[6], record.Transform[7],
+                record.Transform[8]) / 10;
 
-            if (_tempGameObject.GetComponent<CartObject>() != null)
+            if (obj.GetComponent<CartObject>() != null)
             {
-                _tempGameObject.GetComponent<CartObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<CartObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<CartObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<CartObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<CartObject>()._distance = record.Option[2] / 10f;
             }
-            if (_tempGameObject.GetComponent<PatrolCarObject>() != null)
+            if (obj.GetComponent<PatrolCarObject>() != null)
             {
-                _tempGameObject.GetComponent<PatrolCarObject>()._moveVelo = TempGSE_SubClass.Option[0] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._waitTime = TempGSE_SubClass.Option[1] / 10f;
-                _tempGameObject.GetComponent<PatrolCarObject>()._distance = TempGSE_SubClass.Option[2] / 10f;
+                obj.GetComponent<PatrolCarObject>()._moveVelo = record.Option[0] / 10f;
+                obj.GetComponent<PatrolCarObject>()._waitTime = record.Option[1] / 10f;
+                obj.GetComponent<PatrolCarObject>()._distance = record.Option[2] / 10f;
             }
 
         }

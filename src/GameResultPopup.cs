@@ -494,8 +494,8 @@ public class GameResultPopup : ViewBase
             return;
         }
 
-        bool flag = (sequence_star != null && sequence_star.IsPlaying()) || (tweener_road1 != null && tweener_road1.IsPlaying()) || (tweener_road2 != null && tweener_road2.IsPlaying());
-        Debug.Log("GameResultPopup Refresh_RewardBtns !flag  flag :" + flag);
+        bool isAnimating = (sequence_star != null && sequence_star.IsPlaying()) || (tweener_road1 != null && tweener_road1.IsPlaying()) || (tweener_road2 != null && tweener_road2.IsPlaying());
+        Debug.Log("GameResultPopup Refresh_RewardBtns isAnimating :" + isAnimating);
         _pnlRewardBtn.gameObject.active = false;
         _btnVideoReward.gameObject.active = false;
     }

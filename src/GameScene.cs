@@ -102,19 +102,19 @@ public class GameScene : MonoBehaviour
 				
 				for (int i = 0; i < dataClass.InGamePlane.Count; i++)
 				{
-					GSE_SubClass data2 = dataClass.InGamePlane[i];
+					GSE_SubClass entry = dataClass.InGamePlane[i];
 					
 					string objCategory = "Plane";
-					string obName = data2.Name;
-					string trueName = data2.Name.Split(' ')[0];
+					string obName = entry.Name;
+					string trueName = entry.Name.Split(' ')[0];
 					
 					var go = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + objCategory + "/" + trueName), root.transform.Find(objCategory));
 					go.name = obName;
 					
-					go.transform.localPosition = new Vector3(data2.Transform[0], data2.Transform[1], data2.Transform[2]) / 10;
+					go.transform.localPosition = new Vector3(entry.Transform[0], entry.Transform[1], entry.Transform[2]) / 10;
 					go.transform.localPosition += editorPivot;
-					go.transform.localEulerAngles = new Vector3(data2.Transform[3], data2.Transform[4], data2.Transform[5]) / 10;
-					go.transform.localScale = new Vector3(data2.Transform[6], data2.Transform[7], data2.Transform[8])/ 10;
+					go.transform.localEulerAngles = new Vector3(entry.Transform[3], entry.Transform[4], entry.Transform[5]) / 10;
+					go.transform.localScale = new Vector3(entry.Transform[6], entry.Transform[7], entry.Transform[8])/ 10;
 
 					if (trueName == "Ground")
 					{
@@ -131,16 +131,16 @@ public class GameScene : MonoBehaviour
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<CartObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = entry.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<PatrolCarObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = entry.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
@@ -156,32 +156,32 @@ public class GameScene : MonoBehaviour
 				
 				for (int i = 0; i < dataClass.InGamePlayer.Count; i++)
 				{
-					GSE_SubClass data2 = dataClass.InGamePlayer[i];
+					GSE_SubClass entry = dataClass.InGamePlayer[i];
 					
 					string objCategory = "Player";
-					string obName = data2.Name;
-					string trueName = data2.Name.Split(' ')[0];
+					string obName = entry.Name;
+					string trueName = entry.Name.Split(' ')[0];
 					
 					var go = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + objCategory + "/" + trueName), root.transform.Find(objCategory));
 					go.name = obName;
 					
-					go.transform.localPosition = new Vector3(data2.Transform[0], data2.Transform[1], data2.Transform[2]) / 10;
+					go.transform.localPosition = new Vector3(entry.Transform[0], entry.Transform[1], entry.Transform[2]) / 10;
 					go.transform.localPosition += editorPivot;
-					go.transform.localEulerAngles = new Vector3(data2.Transform[3], data2.Transform[4], data2.Transform[5]) / 10;
-					go.transform.localScale = new Vector3(data2.Transform[6], data2.Transform[7], data2.Transform[8])/ 10;
+					go.transform.localEulerAngles = new Vector3(entry.Transform[3], entry.Transform[4], entry.Transform[5]) / 10;
+					go.transform.localScale = new Vector3(entry.Transform[6], entry.Transform[7], entry.Transform[8])/ 10;
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<CartObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = entry.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<PatrolCarObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = entry.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
@@ -198,19 +198,19 @@ public class GameScene : MonoBehaviour
 				int coinIndexCount = 0;
 				for (int i = 0; i < dataClass.InGameObject.Count; i++)
 				{
-					GSE_SubClass data2 = dataClass.InGameObject[i];
+					GSE_SubClass entry = dataClass.InGameObject[i];
 					
 					string objCategory = "Object";
-					string obName = data2.Name;
-					string trueName = data2.Name.Split(' ')[0];
+					string obName = entry.Name;
+					string trueName = entry.Name.Split(' ')[0];
 					
 					var go = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + objCategory + "/" + trueName), root.transform.Find(objCategory));
 					go.name = obName;
 					
-					go.transform.localPosition = new Vector3(data2.Transform[0], data2.Transform[1], data2.Transform[2]) / 10;
+					go.transform.localPosition = new Vector3(entry.Transform[0], entry.Transform[1], entry.Transform[2]) / 10;
 					go.transform.localPosition += editorPivot;
-					go.transform.localEulerAngles = new Vector3(data2.Transform[3], data2.Transform[4], data2.Transform[5]) / 10;
-					go.transform.localScale = new Vector3(data2.Transform[6], data2.Transform[7], data2.Transform[8])/ 10;
+					go.transform.localEulerAngles = new Vector3(entry.Transform[3], entry.Transform[4], entry.Transform[5]) / 10;
+					go.transform.localScale = new Vector3(entry.Transform[6], entry.Transform[7], entry.Transform[8])/ 10;
 					
 					//아이템 세팅
 					if (go.GetComponent<ItemObject>() != null)
@@ -229,16 +229,16 @@ public class GameScene : MonoBehaviour
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<CartObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = entry.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<PatrolCarObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = entry.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)
@@ -254,32 +254,32 @@ public class GameScene : MonoBehaviour
 				
 				for (int i = 0; i < dataClass.InGameMissionObject.Count; i++)
 				{
-					GSE_SubClass data2 = dataClass.InGameMissionObject[i];
+					GSE_SubClass entry = dataClass.InGameMissionObject[i];
 					
 					string objCategory = "MissionObject";
-					string obName = data2.Name;
-					string trueName = data2.Name.Split(' ')[0];
+					string obName = entry.Name;
+					string trueName = entry.Name.Split(' ')[0];
 					
 					var go = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + objCategory + "/" + trueName), root.transform.Find(objCategory));
 					go.name = obName;
 					
-					go.transform.localPosition = new Vector3(data2.Transform[0], data2.Transform[1], data2.Transform[2]) / 10;
+					go.transform.localPosition = new Vector3(entry.Transform[0], entry.Transform[1], entry.Transform[2]) / 10;
 					go.transform.localPosition += editorPivot;
-					go.transform.localEulerAngles = new Vector3(data2.Transform[3], data2.Transform[4], data2.Transform[5]) / 10;
-					go.transform.localScale = new Vector3(data2.Transform[6], data2.Transform[7], data2.Transform[8])/ 10;
+					go.transform.localEulerAngles = new Vector3(entry.Transform[3], entry.Transform[4], entry.Transform[5]) / 10;
+					go.transform.localScale = new Vector3(entry.Transform[6], entry.Transform[7], entry.Transform[8])/ 10;
 					
 					if (go.GetComponent<CartObject>() != null)
 					{
-						go.GetComponent<CartObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<CartObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<CartObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<CartObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<CartObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<CartObject>()._distance = entry.Option[2] / 10f;
 					}
 					
 					if (go.GetComponent<PatrolCarObject>() != null)
 					{
-						go.GetComponent<PatrolCarObject>()._moveVelo = data2.Option[0] / 10f;
-						go.GetComponent<PatrolCarObject>()._waitTime = data2.Option[1] / 10f;
-						go.GetComponent<PatrolCarObject>()._distance = data2.Option[2] / 10f;
+						go.GetComponent<PatrolCarObject>()._moveVelo = entry.Option[0] / 10f;
+						go.GetComponent<PatrolCarObject>()._waitTime = entry.Option[1] / 10f;
+						go.GetComponent<PatrolCarObject>()._distance = entry.Option[2] / 10f;
 					}
 
 					if (frameCount++ > updateFrameCount)

@@ -482,15 +482,15 @@ public class GameView : ViewBase
 
                 var camera = GameObject.Find("MainCameraTarget").GetComponent<Camera>();
 
-                var dir2 = (_missionObject.transform.GetChild(0).position - _player.transform.position).normalized;
-                var angle2 = Mathf.Atan2(dir2.x, dir2.z) / Mathf.PI * 180;
-                if (angle2 < 0)
-                    angle2 += 360;
+                var missionDir = (_missionObject.transform.GetChild(0).position - _player.transform.position).normalized;
+                var missionAngle = Mathf.Atan2(missionDir.x, missionDir.z) / Mathf.PI * 180;
+                if (missionAngle < 0)
+                    missionAngle += 360;
 
-                var angle3 = Mathf.Atan2(camera.transform.forward.x, camera.transform.forward.z) / Mathf.PI * 180;
+                var cameraAngle = Mathf.Atan2(camera.transform.forward.x, camera.transform.forward.z) / Mathf.PI * 180;
 
 
-                _objDirection.transform.eulerAngles = new Vector3(0, 0, -angle2 + angle3);
+                _objDirection.transform.eulerAngles = new Vector3(0, 0, -missionAngle + cameraAngle);
             }
         }
         else

@@ -96,7 +96,7 @@ public class GearButton : MonoBehaviour,  IPointerDownHandler, IPointerUpHandler
 	
 	private void MoveObject(Vector3 position, bool pointerUp = false)
 	{
-		int _tmpCursor = 0;
+		int tmpCursor = 0;
 		
 		//localPosition
 		Vector3 tmpLocPos = transform.InverseTransformPoint(position);
@@ -108,21 +108,21 @@ public class GearButton : MonoBehaviour,  IPointerDownHandler, IPointerUpHandler
 		// tests and passes y < 64, giving index 2.
 		for(int i = 0; i < _listGear.Count; i++) {
 			if(i == _listGear.Count - 1) {
-				_tmpCursor = i;
+				tmpCursor = i;
 				break;
 			}
 			
 			if(_objCursor.transform.localPosition.y < (_listGear[i] + _listGear[i+1])/2) {
-				_tmpCursor = i;
+				tmpCursor = i;
 				break; 
 			}
 		}
 		
-		if(_cursorIndex != _tmpCursor) {
+		if(_cursorIndex != tmpCursor) {
 			MonoSingleton<AudioManager>.Instance.PlaySFX("Sounds/SFX/Sn23");
 		}
         GameObject.Find("btnCameraControl").GetComponent<CameraControlButton>().SetCameraTransform();
-        _cursorIndex = _tmpCursor;
+        _cursorIndex = tmpCursor;
 
         int maxIndex = _imgGear.Count;
         for (int i = 0; i < maxIndex; i++)

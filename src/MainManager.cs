@@ -61,7 +61,7 @@ public class MainManager : MonoSingleton<MainManager>
         MonoSingleton<AdaptManager>.Instance.SendAppVersion();
 
         var gdprManager = GdprManager.Instance;
-        var adaptManager = MoreManager.Instance;
+        var moreManager = MoreManager.Instance;
 
         GdprManager.Instance.checkGdprOn();
     }
@@ -300,10 +300,10 @@ public class MainManager : MonoSingleton<MainManager>
         }
         _userInfo.starList[stageIndex] = Mathf.Max(starCount, _userInfo.starList[stageIndex]);
 
-        int geGold = GetStageStar(stageNumber);
+        int newStar = GetStageStar(stageNumber);
 
         int reward = Consts.MetaInfo.StageRewardPointList[3];
-        for (int i = originStar; i < geGold; i++)
+        for (int i = originStar; i < newStar; i++)
         {
             reward += Consts.MetaInfo.StageRewardPointList[i];
         }
@@ -474,7 +474,7 @@ public class MainManager : MonoSingleton<MainManager>
         _userInfo.rewardScore += score;
         int presentAfter = _userInfo.rewardScore;
 
-        List<int> rwardList = new List<int>();
+        List<int> rewardList = new List<int>();
         int rewardIndex = 0;
         int itemSum = 0;
         do
@@ -482,28 +482,28 @@ public class MainManager : MonoSingleton<MainManager>
             itemSum += (int)Consts.MetaInfo.RewardItemList[rewardIndex].y;
             if (presentBefore < itemSum && itemSum <= presentAfter)
             {
-                rwardList.Add((int)Consts.MetaInfo.RewardItemList[rewardIndex].x);
+                rewardList.Add((int)Consts.MetaInfo.RewardItemList[rewardIndex].x);
             }
             rewardIndex++;
             rewardIndex = rewardIndex % Consts.MetaInfo.RewardItemList.Count;
 
         } while (itemSum <= presentAfter);
 
-        for (int i1 = 0; i1 < rwardList.Count; i1++)
+        for (int i = 0; i < rewardList.Count; i++)
         {
-            if (rwardList[i1] < 10)
+            if (rewardList[i] < 10)
             {
-                AddItem((int)Consts.ITEM.HP, rwardList[i1]);
+                AddItem((int)Consts.ITEM.HP, rewardList[i]);
             }
             else
             {
-                AddGold(rwardList[i1]);
+                AddGold(rewardList[i]);
             }
         }
         itemSum = 0;
-        for (int i1 = 0; i1 < Consts.MetaInfo.RewardItemList.Count; i1++)
+        for (int i = 0; i < Consts.MetaInfo.RewardItemList.Count; i++)
         {
-            itemSum += (int)Consts.MetaInfo.RewardItemList[i1].y;
+            itemSum += (int)Consts.MetaInfo.RewardItemList[i].y;
         }
 
         _userInfo.rewardScore %= itemSum;

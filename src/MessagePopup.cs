@@ -82,7 +82,7 @@ public class MessagePopup : ViewBase {
 			_okCallback = options["ok"] as Consts.LambdaFunc;
 		}
 
-		Refrehs();
+		Refresh();
 	}
 
 	///////////////////////////////////////////////////////////////////////////
@@ -103,7 +103,7 @@ public class MessagePopup : ViewBase {
 	}
 
 	// 갱신
-	protected void Refrehs() {
+	protected void Refresh() {
 		if (_midAds) {
 			_imgPopup.transform.localPosition = new Vector3(342f, 80f, 0f);
 		} else {

@@ -50,11 +50,11 @@ namespace Consts
                 {
                     // The interpolation anchor is the last stored frame, or -1 when the list is
                     // empty; in that case the gap is padded with copies of the new sample.
-                    int nStartYarn = listPosition.Count - 1;
+                    int nStartIndex = listPosition.Count - 1;
 
                     while (nIndex > listPosition.Count)
                     {
-                        if (nStartYarn == -1)
+                        if (nStartIndex == -1)
                         {
                             listPosition.Add(pListPosition[i]);
                         }
@@ -63,7 +63,7 @@ namespace Consts
                             // Example: with 2 stored frames, writing frame 4 uses anchor 1 and
                             // adds frames 2 and 3 at t = 1/3 and 2/3; the loop stops when Count
                             // reaches 4.
-                            listPosition.Add(Vector3.Lerp(listPosition[nStartYarn], pListPosition[i], (float)(listPosition.Count - nStartYarn) / (float)(nIndex - nStartYarn)));
+                            listPosition.Add(Vector3.Lerp(listPosition[nStartIndex], pListPosition[i], (float)(listPosition.Count - nStartIndex) / (float)(nIndex - nStartIndex)));
                         }
                     }
 
@@ -80,11 +80,11 @@ namespace Consts
                 }
                 else
                 {
-                    int nStartYarn = listEulerAngles.Count - 1;
+                    int nStartIndex = listEulerAngles.Count - 1;
 
                     while (nIndex > listEulerAngles.Count)
                     {
-                        if (nStartYarn == -1)
+                        if (nStartIndex == -1)
                         {
                             listEulerAngles.Add(pListEulerAngle[i]);
                         }
@@ -92,7 +92,7 @@ namespace Consts
                         {
                             // Angles blend component by component, so a gap from 350 to 10 passes
                             // through 180 rather than wrapping across 0.
-                            listEulerAngles.Add(Vector3.Lerp(listEulerAngles[nStartYarn], pListEulerAngle[i], (float)(listEulerAngles.Count - nStartYarn) / (float)(nIndex - nStartYarn)));
+                            listEulerAngles.Add(Vector3.Lerp(listEulerAngles[nStartIndex], pListEulerAngle[i], (float)(listEulerAngles.Count - nStartIndex) / (float)(nIndex - nStartIndex)));
                         }
                     }
 

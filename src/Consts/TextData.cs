@@ -45,74 +45,74 @@ namespace Consts
         {
             // This is the fallback for unknown codes; for example, "EN" in capitals matches
             // nothing.
-            List<string> GSE_TextData_SubClass = new List<string>();
+            List<string> textList = new List<string>();
             if (language.CompareTo("ko") == 0)
             {
-                GSE_TextData_SubClass = ko;
+                textList = ko;
             }
             if (language.CompareTo("en") == 0)
             {
-                GSE_TextData_SubClass = en;
+                textList = en;
             }
             if (language.CompareTo("ja") == 0)
             {
-                GSE_TextData_SubClass = ja;
+                textList = ja;
             }
             if (language.CompareTo("zh_CN") == 0)
             {
-                GSE_TextData_SubClass = zh_CN;
+                textList = zh_CN;
             }
             if (language.CompareTo("zh_TW") == 0)
             {
-                GSE_TextData_SubClass = zh_TW;
+                textList = zh_TW;
             }
             if (language.CompareTo("de") == 0)
             {
-                GSE_TextData_SubClass = de;
+                textList = de;
             }
             if (language.CompareTo("it") == 0)
             {
-                GSE_TextData_SubClass = it;
+                textList = it;
             }
             if (language.CompareTo("es") == 0)
             {
-                GSE_TextData_SubClass = es;
+                textList = es;
             }
             if (language.CompareTo("fr") == 0)
             {
-                GSE_TextData_SubClass = fr;
+                textList = fr;
             }
             // The text code "in" selects the id list; passing "id" matches no branch and returns
             // the empty fallback.
             if (language.CompareTo("in") == 0)
             {
-                GSE_TextData_SubClass = id;
+                textList = id;
             }
             if (language.CompareTo("pt") == 0)
             {
-                GSE_TextData_SubClass = pt;
+                textList = pt;
             }
             if (language.CompareTo("vi") == 0)
             {
-                GSE_TextData_SubClass = vi;
+                textList = vi;
             }
             if (language.CompareTo("tr") == 0)
             {
-                GSE_TextData_SubClass = tr;
+                textList = tr;
             }
             if (language.CompareTo("th") == 0)
             {
-                GSE_TextData_SubClass = th;
+                textList = th;
             }
             if (language.CompareTo("ru") == 0)
             {
-                GSE_TextData_SubClass = ru;
+                textList = ru;
             }
             if (language.CompareTo("hi") == 0)
             {
-                GSE_TextData_SubClass = hi;
+                textList = hi;
             }
-            return GSE_TextData_SubClass;
+            return textList;
         }
 
         /// <summary>
@@ -121,76 +121,76 @@ namespace Consts
         /// </summary>
         public List<string> GetLanguage(LANGUAGE languageCode)
         {
-            List<string> GSE_TextData_SubClass = new List<string>();
+            List<string> textList = new List<string>();
             // Enum values compare with ==, so unlike the text overload there is no null or
             // letter-case concern.
             if (languageCode == LANGUAGE.KO)
             {
-                GSE_TextData_SubClass = ko;
+                textList = ko;
             }
             if (languageCode == LANGUAGE.EN)
             {
-                GSE_TextData_SubClass = en;
+                textList = en;
             }
             if (languageCode == LANGUAGE.JA)
             {
-                GSE_TextData_SubClass = ja;
+                textList = ja;
             }
             // LANGUAGE.ZH_CH selects the zh_CN list.
             if (languageCode == LANGUAGE.ZH_CH)
             {
-                GSE_TextData_SubClass = zh_CN;
+                textList = zh_CN;
             }
             if (languageCode == LANGUAGE.ZH_TW)
             {
-                GSE_TextData_SubClass = zh_TW;
+                textList = zh_TW;
             }
             if (languageCode == LANGUAGE.DE)
             {
-                GSE_TextData_SubClass = de;
+                textList = de;
             }
             if (languageCode == LANGUAGE.IT)
             {
-                GSE_TextData_SubClass = it;
+                textList = it;
             }
             if (languageCode == LANGUAGE.ES)
             {
-                GSE_TextData_SubClass = es;
+                textList = es;
             }
             if (languageCode == LANGUAGE.FR)
             {
-                GSE_TextData_SubClass = fr;
+                textList = fr;
             }
             // LANGUAGE.IN selects the id list, matching the "in" text code above.
             if (languageCode == LANGUAGE.IN)
             {
-                GSE_TextData_SubClass = id;
+                textList = id;
             }
             if (languageCode == LANGUAGE.PT)
             {
-                GSE_TextData_SubClass = pt;
+                textList = pt;
             }
             if (languageCode == LANGUAGE.VI)
             {
-                GSE_TextData_SubClass = vi;
+                textList = vi;
             }
             if (languageCode == LANGUAGE.TR)
             {
-                GSE_TextData_SubClass = tr;
+                textList = tr;
             }
             if (languageCode == LANGUAGE.TH)
             {
-                GSE_TextData_SubClass = th;
+                textList = th;
             }
             if (languageCode == LANGUAGE.RU)
             {
-                GSE_TextData_SubClass = ru;
+                textList = ru;
             }
             if (languageCode == LANGUAGE.HI)
             {
-                GSE_TextData_SubClass = hi;
+                textList = hi;
             }
-            return GSE_TextData_SubClass;
+            return textList;
         }
     }
 }
