@@ -63,11 +63,11 @@ public class AgreeScene : MonoBehaviour {
 					// the promotion scene loads only on a later run where it is allowed.
 					if (bFirstAction || false == bMoreAction)
 					{
-						MonoSingleton<SceneLoader>.Instance.SceneLoad(MainScene.GetScenePath(), (int)0, GameMode.GM_STAGE);
+						MonoSingleton<SceneLoader>.Instance.SceneLoad(MainScene.GetScenePath(), 0, GameMode.GM_STAGE);
 					}
 					else
 					{
-						MonoSingleton<SceneLoader>.Instance.SceneLoad("VelrovoUtil/MoreManager/MoreScene", (int)0, GameMode.GM_STAGE);
+						MonoSingleton<SceneLoader>.Instance.SceneLoad("VelrovoUtil/MoreManager/MoreScene", 0, GameMode.GM_STAGE);
 					}
 				}
 			}

@@ -25,12 +25,12 @@ public class ExitGamePopup : ViewBase
 
 	protected override void SetChild()
 	{
-		_imgBg = transform.Find("imgBg").GetComponent<Image>() as Image;	// 레퍼런스 할당
-		_imgPopup = transform.Find("imgPopup").GetComponent<Image>() as Image;	// 레퍼런스 할당
-		_lblText = _imgPopup.transform.Find("lblText").GetComponent<Text>() as Text;	// 레퍼런스 할당
-		_btnNo = _imgPopup.transform.Find("btnNo").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnMore = _imgPopup.transform.Find("btnMore").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnYes = _imgPopup.transform.Find("btnYes").GetComponent<Button>() as Button;	// 레퍼런스 할당
+		_imgBg = transform.Find("imgBg").GetComponent<Image>();	// 레퍼런스 할당
+		_imgPopup = transform.Find("imgPopup").GetComponent<Image>();	// 레퍼런스 할당
+		_lblText = _imgPopup.transform.Find("lblText").GetComponent<Text>();	// 레퍼런스 할당
+		_btnNo = _imgPopup.transform.Find("btnNo").GetComponent<Button>();	// 레퍼런스 할당
+		_btnMore = _imgPopup.transform.Find("btnMore").GetComponent<Button>();	// 레퍼런스 할당
+		_btnYes = _imgPopup.transform.Find("btnYes").GetComponent<Button>();	// 레퍼런스 할당
 
 		_btnMore.gameObject.active = false;
 		_btnNo.onClick.RemoveAllListeners();

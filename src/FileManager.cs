@@ -162,19 +162,14 @@ public class FileManager : MonoSingleton<FileManager>
 
     public List<string> ReadText(Consts.LANGUAGE languageCode)
     {
-        List<string> list = new List<string>() { };
         string text = Resources.Load<TextAsset>("Json/textData").text;
-        list = JsonUtility.FromJson<Consts.TextData>(text).GetLanguage(languageCode);
-
-        return list;
+        return JsonUtility.FromJson<Consts.TextData>(text).GetLanguage(languageCode);
     }
 
     public List<string> ReadText(string language)
     {
-        List<string> list = new List<string>() { };
         string text = Resources.Load<TextAsset>("Json/textData").text;
-        list = JsonUtility.FromJson<Consts.TextData>(text).GetLanguage(language);
-        return list;
+        return JsonUtility.FromJson<Consts.TextData>(text).GetLanguage(language);
     }
 
 }

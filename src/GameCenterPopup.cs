@@ -29,14 +29,14 @@ public class GameCenterPopup : ViewBase
 
 	protected override void SetChild()
 	{
-		_btnBg = transform.Find("btnBg").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_imgPopup = transform.Find("imgPopup").GetComponent<Image>() as Image;	// 레퍼런스 할당
-		_btnGameCenter = _imgPopup.transform.Find("btnGameCenter").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnMulti = _imgPopup.transform.Find("btnMulti").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnAchieve = _imgPopup.transform.Find("btnAchieve").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnLeader = _imgPopup.transform.Find("btnLeader").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnSignIn = _imgPopup.transform.Find("btnSignIn").GetComponent<Button>() as Button;	// 레퍼런스 할당
-		_btnSignOut = _imgPopup.transform.Find("btnSignOut").GetComponent<Button>() as Button;	// 레퍼런스 할당
+		_btnBg = transform.Find("btnBg").GetComponent<Button>();	// 레퍼런스 할당
+		_imgPopup = transform.Find("imgPopup").GetComponent<Image>();	// 레퍼런스 할당
+		_btnGameCenter = _imgPopup.transform.Find("btnGameCenter").GetComponent<Button>();	// 레퍼런스 할당
+		_btnMulti = _imgPopup.transform.Find("btnMulti").GetComponent<Button>();	// 레퍼런스 할당
+		_btnAchieve = _imgPopup.transform.Find("btnAchieve").GetComponent<Button>();	// 레퍼런스 할당
+		_btnLeader = _imgPopup.transform.Find("btnLeader").GetComponent<Button>();	// 레퍼런스 할당
+		_btnSignIn = _imgPopup.transform.Find("btnSignIn").GetComponent<Button>();	// 레퍼런스 할당
+		_btnSignOut = _imgPopup.transform.Find("btnSignOut").GetComponent<Button>();	// 레퍼런스 할당
 
 
 		_btnBg.onClick.RemoveAllListeners();

@@ -81,7 +81,7 @@ public class GameController : MonoBehaviour
             Camera mainCameraComp = mainCameraObj.AddComponent<Camera>();
             mainCameraComp.clearFlags = CameraClearFlags.SolidColor;
 
-            CameraTraking cameraTracking = mainCameraObj.AddComponent<CameraTraking>();
+            mainCameraObj.AddComponent<CameraTraking>();
         }
 
         // Show GameView
@@ -114,8 +114,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     void RefreshObject()
     {
-        GameObject gameRoot;
-        gameRoot = GameObject.Find("GameRoot");
+        GameObject gameRoot = GameObject.Find("GameRoot");
 
 
         GSE_MainClass records = new GSE_MainClass();

@@ -1138,8 +1138,7 @@ public class GameView : ViewBase
                             dic.Add("retry", retry);
                             dic.Add("exit", exit);
 
-                            var myFinish = _mySendRecord.length + _mySendRecord.listPosition.Count;
-                            _mySendRecord.gameClearFrame = myFinish;
+                            _mySendRecord.gameClearFrame = _mySendRecord.length + _mySendRecord.listPosition.Count;
                             
                             SendGhostData();
 
@@ -1170,8 +1169,7 @@ public class GameView : ViewBase
                             dic.Add("retry", retry);
                             dic.Add("exit", exit);
 
-                            var myFinish = _mySendRecord.length + _mySendRecord.listPosition.Count;
-                            _mySendRecord.gameOverFrame = myFinish;
+                            _mySendRecord.gameOverFrame = _mySendRecord.length + _mySendRecord.listPosition.Count;
                             
                             SendGhostData();
                         }
@@ -1522,9 +1520,7 @@ public class GameView : ViewBase
             _mySendRecord.listEulerAngles.RemoveAt(0);
         }
 
-        var sendString = JsonUtility.ToJson(_mySendRecord);
-        
-        SendGhostData(sendString);
+        SendGhostData(JsonUtility.ToJson(_mySendRecord));
     }
 
     public void SendGhostData(string str)

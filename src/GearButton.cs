@@ -51,7 +51,7 @@ public class GearButton : MonoBehaviour,  IPointerDownHandler, IPointerUpHandler
 		_isClick = true;
 		// Screen pixels are scaled to the reference resolution before MoveObject maps them into
 		// this object's local space.
-		Vector2 pos = new Vector2(eventData.position.x * (Consts.Res.Width / (float)Screen.width), eventData.position.y * (Consts.Res.Height / (float)Screen.height));
+		Vector2 pos = new Vector2(eventData.position.x * (Consts.Res.Width / Screen.width), eventData.position.y * (Consts.Res.Height / Screen.height));
 		MoveObject(pos);
     }
 	
@@ -63,7 +63,7 @@ public class GearButton : MonoBehaviour,  IPointerDownHandler, IPointerUpHandler
 		}		
 		
 		if (!_isClick)	return;
-		Vector2 pos = new Vector2(eventData.position.x * (Consts.Res.Width / (float)Screen.width), eventData.position.y * (Consts.Res.Height / (float)Screen.height));
+		Vector2 pos = new Vector2(eventData.position.x * (Consts.Res.Width / Screen.width), eventData.position.y * (Consts.Res.Height / Screen.height));
 		MoveObject(pos);
     }
 
@@ -83,7 +83,7 @@ public class GearButton : MonoBehaviour,  IPointerDownHandler, IPointerUpHandler
 		if (!_isClick)	return;
 		_isClick = false;	
 		
-		Vector2 pos = new Vector2(eventData.position.x * (Consts.Res.Width / (float)Screen.width), eventData.position.y * (Consts.Res.Height / (float)Screen.height));
+		Vector2 pos = new Vector2(eventData.position.x * (Consts.Res.Width / Screen.width), eventData.position.y * (Consts.Res.Height / Screen.height));
 		
         MoveObject(pos, true);
 		_gameView.Refresh();

@@ -609,7 +609,7 @@ public class MainManager : MonoSingleton<MainManager>
         System.DateTime currentTime = System.DateTime.Now;
         System.DateTime beforeTime = new System.DateTime(_userInfo.lastAccessTimeReward);
 
-        return (((TimeSpan)(currentTime - beforeTime)).TotalSeconds > Consts.MetaInfo.timeRewarDealyTime);
+        return ((currentTime - beforeTime).TotalSeconds > Consts.MetaInfo.timeRewarDealyTime);
     }
     public bool GetTimeReward()
     {

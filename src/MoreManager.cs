@@ -132,7 +132,7 @@ public class MoreManager : MonoBehaviour
         m_nDownloadIconCnt = 0;
         m_nDownloadEtcCnt = 0;
         m_IconinfoVector.Clear();
-        for (short i = 0; i < (short)6; ++i)
+        for (short i = 0; i < 6; ++i)
         {
             g_etcInfo[i].nExist = MOBI_EXIST._none_exist;
             g_etcInfo[i].strfile = string.Empty;
@@ -307,7 +307,7 @@ public class MoreManager : MonoBehaviour
         string strDenyCountry = string.Empty;
         string strAppID = string.Empty;
         string strIconImgURL = string.Empty;
-        int nListCount = (int)jsonData["PACKAGE"].Count;
+        int nListCount = jsonData["PACKAGE"].Count;
         for (int i = 0; i < nListCount; ++i)
         {
             bool bIsOk = false;

@@ -79,7 +79,7 @@ public class ShopPopup : ViewBase {
 		});
 
 		for (int i = 0; i < 6; i++) {			
-			_btnGold[i].transform.GetChild(0).GetComponent<Text> ().text = MonoSingleton<MainManager>.Instance.InAppPriceList[i].ToString();
+			_btnGold[i].transform.GetChild(0).GetComponent<Text> ().text = MonoSingleton<MainManager>.Instance.InAppPriceList[i];
 		}
 
 	}

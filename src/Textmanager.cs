@@ -20,7 +20,6 @@ public class TextManager : MonoSingleton<TextManager>
         if(this._textList == null) {
             ReadTextData(MainManager.Instance.language);
         }
-        string ret = _textList[(int)textList];
-        return ret;
+        return _textList[(int)textList];
     }
 }

@@ -22,9 +22,9 @@ public class UIMoregames : MonoBehaviour
 
         MoreManager.IconInfo[] arrIcon = new MoreManager.IconInfo[12];
         MoreManager.MoreEtcImgInfo moreEtcImgInfo = new MoreManager.MoreEtcImgInfo();
-        float fImageSizeX = (float)Screen.width;
-        float fImageSizeY = (float)Screen.height;
-        Vector2 vImageSize = new Vector2((float)Screen.width, (float)Screen.height);
+        float fImageSizeX = Screen.width;
+        float fImageSizeY = Screen.height;
+        Vector2 vImageSize = new Vector2(Screen.width, Screen.height);
         float[] fArr_CloseEdgeWidth = { 0.03f, 0.047f };
         float[] fArr_StartEdgeWidth = { 0.03f, 0.047f };
         float[] fArr_StartEdgeHeight = { 0.25f, 0.164f };
@@ -42,8 +42,8 @@ public class UIMoregames : MonoBehaviour
         MoreManager.Instance.getIconlist(ref arrIcon, ref moreEtcImgInfo);
         {
             Utils.loadTextureFromFile(ref _imgBg, moreEtcImgInfo.strBackgroundfile);
-            float fImageRatiox = (float)vImageSize.x / (float)_imgBg.mainTexture.width;
-            float fImageRatioy = (float)vImageSize.y / (float)_imgBg.mainTexture.height;
+            float fImageRatiox = vImageSize.x / _imgBg.mainTexture.width;
+            float fImageRatioy = vImageSize.y / _imgBg.mainTexture.height;
             float fImageRatio = (fImageRatiox < fImageRatioy) ? fImageRatiox : fImageRatioy;
             Vector2 vPos = Vector2.zero;
             int nIconIndex = 0;
@@ -52,11 +52,11 @@ public class UIMoregames : MonoBehaviour
                 for (int j = 0; j < nArr_IconCntHeight[nScreenValue]; ++j)
                 {
                     vPos.x = vImageSize.x * fArr_CloseEdgeWidth[nScreenValue] + vImageSize.x * fArr_IconOffsetWidth[nScreenValue]
-                        + vImageSize.x * (float)fArr_IconEdgeWidth[nScreenValue] * (float)j
-                        + vImageSize.x * (float)fArr_PaddingIconWidth[nScreenValue] * 0.5f;
+                        + vImageSize.x * fArr_IconEdgeWidth[nScreenValue] * j
+                        + vImageSize.x * fArr_PaddingIconWidth[nScreenValue] * 0.5f;
                     vPos.y = vImageSize.y * fArr_StartEdgeHeight[nScreenValue] + vImageSize.y * fArr_IconOffsetHeight[nScreenValue]
-                        + vImageSize.y * (float)fArr_IconEdgeHeight[nScreenValue] * (float)i
-                        + vImageSize.x * (float)fArr_PaddingIconHeight[nScreenValue] * 0.5f;
+                        + vImageSize.y * fArr_IconEdgeHeight[nScreenValue] * i
+                        + vImageSize.x * fArr_PaddingIconHeight[nScreenValue] * 0.5f;
                     Utils.loadTextureFromFile(ref _moreBtns[nIconIndex]._imgShadow, moreEtcImgInfo.strBtnbackfile);
                     _moreBtns[nIconIndex]._imgShadow.SetNativeSize();
                     _moreBtns[nIconIndex].packageInfo = arrIcon[i + j * nArr_IconCntWidth[nScreenValue]].strPackage;
