@@ -229,26 +229,26 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 		
 		switch(type) {	// type에 따른 switch문
 		
-		case 0:		// 앱이름 전달받기
+		case (int)Consts.RECVTYPE.APPNAME:		// 앱이름 전달받기
 			MainManager.Instance.appName = strData[0];
 			break;
-        case 1:     // 앱버전 전달받기
+        case (int)Consts.RECVTYPE.APPVERSION:     // 앱버전 전달받기
             MainManager.Instance.appVersion = strData[0];
             break;
-        case 2:     // 기기 언어 전달받기            
+        case (int)Consts.RECVTYPE.LANGUAGE:     // 기기 언어 전달받기            
 			MainManager.Instance.language = (Consts.LANGUAGE) intData;
 			TextManager.Instance.ReadTextData(MainManager.Instance.language);			
 			break;
-		case 3:     // 기기 국가 전달받기
+		case (int)Consts.RECVTYPE.NATION:     // 기기 국가 전달받기
             MainManager.Instance.nation = strData[0];
             break;
-        case 4:     // 인앱결제 가격리스트 전달받기            
+        case (int)Consts.RECVTYPE.INAPPLIST:     // 인앱결제 가격리스트 전달받기            
             for(int i = 0; i < strData.Length; ++i) {
 				MainManager.Instance.InAppPriceList[i] = strData[i];
 			}
             break;
 		
-		case 5:		// 로그인 성공
+		case (int)Consts.RECVTYPE.LOGIN:		// 로그인 성공
 			MainManager.Instance.signIn = true;
 			MainManager.Instance.CheckAchievement();
 			MainManager.Instance.CheckLeaderboard();
@@ -256,14 +256,14 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 				((GameCenterPopup) UIManager.Instance.GetView(GameCenterPopup.GetViewName())).Refresh();
 			}
             break;
-        case 6:		        // 로그아웃
+        case (int)Consts.RECVTYPE.LOGOUT:		        // 로그아웃
 			MainManager.Instance.signIn = false;
 			if (UIManager.Instance.IsTopView(GameCenterPopup.GetViewName())) {
 				((GameCenterPopup) UIManager.Instance.GetView(GameCenterPopup.GetViewName())).Refresh();
 			}
             break;
 		
-		case 7:		    // 광고 준비 완료
+		case (int)Consts.RECVTYPE.ADS_READY:		    // 광고 준비 완료
 			Debug.Log("AdsReadyReceive");
 			MainManager.Instance.SetVideoAds(true, 1);
 			MainView mView = UIManager.Instance.GetView<MainView>();
@@ -277,7 +277,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			}
 			break;
 		
-		case 8:         // 광고 보상 체크
+		case (int)Consts.RECVTYPE.ADS_REWARD:         // 광고 보상 체크
 			MainManager.Instance.AddGold(Consts.MetaInfo.adsVideoGold);
             MainManager.Instance.SetVideoAds(false, 0);
             MainManager.Instance.SetVideoAds(false, 1);
@@ -293,7 +293,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			}
 			break;
 		
-		case 9:         // 인앱결제 구매완료
+		case (int)Consts.RECVTYPE.INAPP_PURCHASE:         // 인앱결제 구매완료
 			MainManager.Instance.BuyInapp(intData);
 			mView = UIManager.Instance.GetView<MainView>();
 			if (mView != null) {
@@ -304,7 +304,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 				sPopup.Refresh();
 			}			
 			break;		
-		case 10:        // 구글플레이세이브 데이터 전달받기
+		case (int)Consts.RECVTYPE.SAVEDGAME_LOAD:        // 구글플레이세이브 데이터 전달받기
 			if(strData[0].CompareTo(string.Empty) != 0) {
                 Consts.UserInfo serverUserInfo = JsonUtility.FromJson<Consts.UserInfo>(strData[0]);
                 if (MainManager.Instance.GetUserInfo().saveCount < serverUserInfo.saveCount) {
@@ -319,7 +319,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 				}
 			}
 			break;
-		case 11:        // 리워드
+		case (int)Consts.RECVTYPE.REWARD:        // 리워드
 			if(intData > 0) {
 				MainManager.Instance.AddGold(intData);
 				MainManager.Instance.WriteUserInfo();
@@ -352,7 +352,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			}
 			break;
 		
-		case 12:        // 멀티플레이 - 노티
+		case (int)Consts.RECVTYPE.GAME_MATCHROOMCREATE:        // 멀티플레이 - 노티
 			string nation1 = strData[0];
 			string name1 = strData[1];	
 			Dictionary<string, object> rdata = new Dictionary<string, object>();
@@ -361,7 +361,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			UIManager.Instance.Show<MultiMatchPopup>(rdata);
 			break;
 		
-		case 13:        // 멀티플레이 - readyAct
+		case (int)Consts.RECVTYPE.GAME_MATCHREADY:        // 멀티플레이 - readyAct
 			Dictionary<string, object> cdata = new Dictionary<string, object>();
             cdata.Add("isWaiting", true);
 			MultiMatchPopup mpPopup = UIManager.Instance.GetView<MultiMatchPopup>();
@@ -370,11 +370,11 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
             }
             break;
 		
-		case 14:        // 멀티플레이 - 맵인덱스 요청
+		case (int)Consts.RECVTYPE.GAME_MAPINDEX:        // 멀티플레이 - 맵인덱스 요청
 			SendMultiplay_MapIndex();
 			break;
 		
-		case 15:        // 멀티플레이 - matchAct
+		case (int)Consts.RECVTYPE.GAME_MATCHSTART:        // 멀티플레이 - matchAct
 			MainManager.Instance.multiPlaying = true;
 			MainManager.Instance.multiEnemyDisconnect = false;
 			MainManager.Instance.multiEnemyRematch = false;
@@ -401,14 +401,14 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 				SceneLoader.Instance.SceneLoad(GameScene.GetScenePath(), mapIndex, GameMode.GM_MULTI, false, edata);				
 			}
             break;        
-		case 16:        // 멀티플레이 - 고스트 데이터 수신
+		case (int)Consts.RECVTYPE.GAME_CROSSDATA:        // 멀티플레이 - 고스트 데이터 수신
 			GameView gView = UIManager.Instance.GetView<GameView>();
 			if(gView != null) {
 				gView.RecvGhostData(strData[0]);
 			}
 			break;
 			
-		case 17:        // 멀티플레이 - 리매치 요청받음
+		case (int)Consts.RECVTYPE.GAME_REMATCH:        // 멀티플레이 - 리매치 요청받음
 			MainManager.Instance.multiEnemyRematch = true;
 			MainManager.Instance.multiEnemyDisconnect = false;
 			if (MainManager.Instance.multiMyRematch && MainManager.Instance.multiEnemyRematch) {
@@ -417,7 +417,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			AdaptManager.Instance.SendToastMessage(TextManager.Instance.GetText(TextList.MULTI_REMATCH));				
 			break;
 		
-		case 18:        // 멀티플레이 - 연결끊김
+		case (int)Consts.RECVTYPE.GAME_SELFDISCONNECT:        // 멀티플레이 - 연결끊김
 			if(MainManager.Instance.multiPlaying && !MainManager.Instance.multiEnemyDisconnect) {
 				AdaptManager.Instance.SendToastMessage(TextManager.Instance.GetText(TextList.MULTI_CONNECTLOST));
 				AdaptManager.Instance.SendGameExit();
@@ -440,7 +440,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			}
 			break;
 		
-		case 19:        // 멀티플레이 - 상대의 연결종료(나가기)
+		case (int)Consts.RECVTYPE.GAME_ENEMYDISCONNECT:        // 멀티플레이 - 상대의 연결종료(나가기)
 			if(MainManager.Instance.multiPlaying && !MainManager.Instance.multiEnemyDisconnect) {
 				AdaptManager.Instance.SendToastMessage(TextManager.Instance.GetText(TextList.MULTI_LEFTROOM));
 				AdaptManager.Instance.SendGameExit();
@@ -463,7 +463,7 @@ public class AdaptManager : MonoSingleton<AdaptManager> {
 			}
 			break;
 
-		case 20:        // 볼륨 On/Off
+		case (int)Consts.RECVTYPE.IOS_SOUND:        // 볼륨 On/Off
 			if(intData == 0) {
 				AudioManager.Instance.SetVolumeBGM(0);
 			} else {

@@ -1074,7 +1074,7 @@ public class GameView : ViewBase
                         
                         MonoSingleton<UIManager>.Instance.Show<GameResultPopup>(dic);
 
-                        MonoSingleton<MainManager>.Instance.SetAddScore(1, _missionClearCount);
+                        MonoSingleton<MainManager>.Instance.SetAddScore((int)Consts.GAMEMODE.CHALLENGE, _missionClearCount);
                         MonoSingleton<MainManager>.Instance.CheckAchievement(Consts.CompleteType.CT_CHALLENGE);
                         MonoSingleton<MainManager>.Instance.CheckLeaderboard(Consts.CompleteType.CT_CHALLENGE);
                     }
@@ -1204,7 +1204,7 @@ public class GameView : ViewBase
                         MonoSingleton<MainManager>.Instance.ClearMulti(win);
                         MonoSingleton<UIManager>.Instance.Show<GameResultPopup>(dic);
                         if (win)
-                            MonoSingleton<MainManager>.Instance.SetAddScore(0, 1);
+                            MonoSingleton<MainManager>.Instance.SetAddScore((int)Consts.GAMEMODE.MULTI, 1);
                         MonoSingleton<MainManager>.Instance.CheckAchievement(Consts.CompleteType.CT_MULTI);
                         MonoSingleton<MainManager>.Instance.CheckLeaderboard(Consts.CompleteType.CT_MULTI);
                     }

@@ -119,7 +119,7 @@ public class MainManager : MonoSingleton<MainManager>
     public void CheckAchievement(int type = -1)
     {
         Debug.Log("MainManager CheckAchievement ");
-        if (type == 0 || type == -1)
+        if (type == Consts.CompleteType.CT_STAGE || type == -1)
         {
             int totalStar = _userInfo.starList.Count;
 
@@ -158,7 +158,7 @@ public class MainManager : MonoSingleton<MainManager>
             MonoSingleton<AdaptManager>.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.STAGE600, totalStar);
 
         }
-        if (type == 1 || type == -1)
+        if (type == Consts.CompleteType.CT_MULTI || type == -1)
         {
             int multiScore = 0;
             if ( _userInfo.score.Count >= 1)
@@ -185,7 +185,7 @@ public class MainManager : MonoSingleton<MainManager>
             MonoSingleton<AdaptManager>.Instance.SendAchievementRecode(Consts.ACHIEVEMENT.MULTI100, multiScore);
 
         }
-        if (type == 2 || type == -1)
+        if (type == Consts.CompleteType.CT_CHALLENGE || type == -1)
         {
             int challScore = 0;
             if (_userInfo.score.Count >= 2)
@@ -221,12 +221,12 @@ public class MainManager : MonoSingleton<MainManager>
     public void CheckLeaderboard(int type = -1)
     {
         Debug.Log("MainManager CheckLeaderboard ");
-        if (type == 0 || type == -1)
+        if (type == Consts.CompleteType.CT_STAGE || type == -1)
         {
             int totalStar = GetTotalStar();
             MonoSingleton<AdaptManager>.Instance.SendLeaderboardRecode(Consts.LEADERBOARD.STAR, totalStar);
         }
-        if (type == 1 || type == -1)
+        if (type == Consts.CompleteType.CT_MULTI || type == -1)
         {
             int multiScore = 0;
             if (_userInfo.score.Count >= 1)
@@ -236,7 +236,7 @@ public class MainManager : MonoSingleton<MainManager>
             
             MonoSingleton<AdaptManager>.Instance.SendLeaderboardRecode(Consts.LEADERBOARD.MULTI, multiScore);
         }
-        if (type == 2 || type == -1)
+        if (type == Consts.CompleteType.CT_CHALLENGE || type == -1)
         {
             int challScore = 0;
             if (_userInfo.score.Count >= 2)

@@ -160,7 +160,7 @@ public class ShopPopup : ViewBase {
 		Utils.PlayClickAction (_btnItem1.transform);
 		Utils.PlayClickSound("Sounds/SFX/Sn5");			
 			
-		if( !MonoSingleton<MainManager>.Instance.BuyItem( 0)) {
+		if( !MonoSingleton<MainManager>.Instance.BuyItem((int)Consts.ItemType.TILE_FAST)) {
 			_toggle1.isOn = true;
 		}
 		Refresh();
