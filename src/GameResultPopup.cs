@@ -12,8 +12,6 @@ public class GameResultPopup : ViewBase
         return "GameResultPopup";
     }
 
-    public enum GameMode2 { GM_STAGE = 0, GM_CHALLENGE, GM_MULTI };
-
     protected Image _imgBg;
     protected Transform _pnlRewardBtn;
     protected Button _btnVideoReward;
@@ -92,7 +90,7 @@ public class GameResultPopup : ViewBase
     protected Consts.LambdaFunc _retryCallback = null;
     protected Consts.LambdaFunc _nextCallback = null;
 
-    protected GameMode2 _gameMode;
+    protected GameMode _gameMode;
 
     // Use this for initialization
     void Start()
@@ -198,7 +196,7 @@ public class GameResultPopup : ViewBase
         // mode
         if (options.ContainsKey("mode"))
         {
-            _gameMode = (GameMode2)options["mode"];
+            _gameMode = (GameMode)options["mode"];
         }
         // win
         if (options.ContainsKey("win"))
@@ -294,7 +292,7 @@ public class GameResultPopup : ViewBase
         MonoSingleton<AudioManager>.Instance.StopSFX("Sounds/SFX/Sn1");
 
         // stage
-        if (_gameMode == GameMode2.GM_STAGE)
+        if (_gameMode == GameMode.GM_STAGE)
         {
             if (_isWin)
             {
@@ -380,7 +378,7 @@ public class GameResultPopup : ViewBase
             }
         }
         // challenge
-        else if (_gameMode == GameMode2.GM_CHALLENGE)
+        else if (_gameMode == GameMode.GM_CHALLENGE)
         {
             Debug.Log("GameResultPopup Initialize  GM_CHALLENGE ");
             _imgTitle.gameObject.SetActive(true);
@@ -416,7 +414,7 @@ public class GameResultPopup : ViewBase
             Refresh_Gold(_gold);
         }
         // multi
-        else if (_gameMode == GameMode2.GM_MULTI)
+        else if (_gameMode == GameMode.GM_MULTI)
         {
             Debug.Log("GameResultPopup Initialize  GM_MULTI ");
             _imgTitle.gameObject.SetActive(false);
@@ -478,7 +476,7 @@ public class GameResultPopup : ViewBase
     // mode2
     public void Refresh_Multi()
     {
-        if (_gameMode == GameMode2.GM_MULTI)
+        if (_gameMode == GameMode.GM_MULTI)
         {
             _btnRetry.interactable = _isRealMulti && MonoSingleton<MainManager>.Instance.multiMyRematch == false && MonoSingleton<MainManager>.Instance.multiEnemyDisconnect == false;
         }
@@ -487,7 +485,7 @@ public class GameResultPopup : ViewBase
     public void Refresh_RewardBtns()
     {
         Debug.Log("GameResultPopup Refresh_RewardBtns  ");
-        if (_gameMode == GameMode2.GM_MULTI)
+        if (_gameMode == GameMode.GM_MULTI)
         {
             _pnlRewardBtn.gameObject.SetActive(false);
 
@@ -569,7 +567,7 @@ public class GameResultPopup : ViewBase
         {
             width += rewardList[i].y * magDistance_p;
             GameObject instance = null;
-            if (rewardList[i].x < 10 && _gameMode == GameMode2.GM_STAGE)
+            if (rewardList[i].x < 10 && _gameMode == GameMode.GM_STAGE)
                 instance = Instantiate(obj_gold, panel);
             else
                 instance = Instantiate(obj_item, panel);
@@ -685,7 +683,7 @@ public class GameResultPopup : ViewBase
 
         _exitCallback();
 
-        if (_gameMode == GameMode2.GM_MULTI)
+        if (_gameMode == GameMode.GM_MULTI)
         {
             MonoSingleton<AdaptManager>.Instance.SendGameExit();
         }
@@ -721,7 +719,7 @@ public class GameResultPopup : ViewBase
         // click sound
         Utils.PlayClickSound("Sounds/SFX/Sn5");
 
-        if (_gameMode != GameMode2.GM_MULTI)
+        if (_gameMode != GameMode.GM_MULTI)
         {
             MonoSingleton<UIManager>.Instance.Hide(GetViewName());
             _retryCallback();

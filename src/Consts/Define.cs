@@ -1,8 +1,3 @@
-public enum GameMode2{
-    GM_STAGE = 0 ,
-    GM_CHALLENGE,
-    GM_MULTI
-}
 public enum GameMode{
     GM_STAGE = 0,
     GM_CHALLENGE,
